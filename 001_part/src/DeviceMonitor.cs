@@ -1,0 +1,319 @@
+internal class DeviceMonitor : System.IDisposable {
+	private const int PollIntervalMs = 250;
+	private const string JoystickPropertyName = "ID_INPUT_JOYSTICK";
+	private System.Threading.Thread monitorThread;
+	private volatile bool shutdownRequested;
+	private volatile nint contextHandle;
+	private volatile int monitorFd;
+	private volatile nint monitorHandle;
+	private volatile System.Collections.Generic.Queue<DeviceEventKey> pendingEvents;
+	private volatile System.Collections.Generic.Queue<DeviceEventKey> processingEvents;
+	private volatile System.Collections.Generic.List<DeviceInfo> devices;
+	private Rewired.Utils.Classes.Data.NativeBuffer readSet;
+	private Rewired.Utils.Classes.Data.NativeBuffer selectTimeout;
+	private bool disposed;
+	public event System.Action DevicesChanged;
+	public DeviceMonitor() {
+		pendingEvents = new System.Collections.Generic.Queue<DeviceEventKey>();
+		processingEvents = new System.Collections.Generic.Queue<DeviceEventKey>();
+		devices = new System.Collections.Generic.List<DeviceInfo>();
+		try {
+			contextHandle = NativeBackendRouter.OpenHandle();
+			if (contextHandle == System.IntPtr.Zero) {
+				return;
+			}
+		} catch (System.Exception ex) {
+			throw ex;
+		}
+		CreateMonitor(contextHandle);
+		EnumerateDevices(contextHandle);
+		monitorThread = new System.Threading.Thread(new System.Threading.ThreadStart(MonitorThreadProc));
+		monitorThread.Start();
+		do {
+		} while (!monitorThread.IsAlive);
+	}
+	public void TransferPendingEvents() {
+		System.Threading.Monitor.Enter(pendingEvents);
+		try {
+			while (pendingEvents.Count > 0) {
+				processingEvents.Enqueue(pendingEvents.Dequeue());
+			}
+		} finally {
+			System.Threading.Monitor.Exit(pendingEvents);
+		}
+		bool hadEvents = false;
+		while (processingEvents.Count > 0) {
+			processingEvents.Dequeue();
+			hadEvents = true;
+		}
+		if (hadEvents) {
+			RefreshDevices();
+		}
+	}
+	public DeviceInfo[] GetDevices() {
+		DeviceInfo[] result;
+		System.Threading.Monitor.Enter(devices);
+		try {
+			result = devices.ToArray();
+		} finally {
+			System.Threading.Monitor.Exit(devices);
+		}
+		return result;
+	}
+	public System.Collections.Generic.List<JoystickDevice> GetJoysticks() {
+		System.Collections.Generic.List<JoystickDevice> result = new System.Collections.Generic.List<JoystickDevice>();
+		System.Threading.Monitor.Enter(devices);
+		try {
+			for (int index = 0; index < devices.Count; index++) {
+				if (!(devices[index] is JoystickDevice)) {
+					continue;
+				}
+				result.Add(devices[index] as JoystickDevice);
+			}
+		} finally {
+			System.Threading.Monitor.Exit(devices);
+		}
+		return result;
+	}
+	private void CreateMonitor(nint context) {
+		readSet = EvdevInterop.LVwAvIRSVmYNrQhMOyBxYMIenrd();
+		selectTimeout = new Rewired.Utils.Classes.Data.NativeBuffer(EvdevConstants.ynhQlDwMklCbVAHZqVqdFtFSgzDM.NOWrAyiXxztkNapVMBSoELxwnVr);
+		monitorHandle = NativeBackendRouter.OpenFileByName(context, "udev");
+		NativeBackendRouter.AddFilterMatch(monitorHandle, "input", null);
+		NativeBackendRouter.GetFileDescriptor(monitorHandle);
+		monitorFd = NativeBackendRouter.GetWatchFlags(monitorHandle);
+	}
+	private void EnumerateDevices(nint context) {
+		JoystickQuirks.CHlhBgqenUjWcvAZDLKtgoKUDjL();
+		nint enumerator = System.IntPtr.Zero;
+		System.Collections.Generic.List<DeviceDescriptor> descriptors = new System.Collections.Generic.List<DeviceDescriptor>();
+		try {
+			enumerator = NativeBackendRouter.GetChildHandle(context);
+			NativeBackendRouter.QueryAttributeCode(enumerator, "input");
+			NativeBackendRouter.SetTag(enumerator, "event*");
+			NativeBackendRouter.GetPriority(enumerator);
+			nint entry = NativeBackendRouter.eClanagVDvbEBbOVytnzieuedipE(enumerator);
+			while (entry != System.IntPtr.Zero) {
+				string sysPath = (string)NativeBackendRouter.GetDeviceNodeName(entry);
+				nint device = NativeBackendRouter.OpenMonitor(context, sysPath);
+				if (device != System.IntPtr.Zero) {
+					nint inputDevice = NativeBackendRouter.GetNextDevice(device);
+					if (inputDevice != System.IntPtr.Zero && NativeBackendRouter.GetDevPath(inputDevice).ToString().StartsWith("input") && IsJoystick(inputDevice)) {
+						DeviceDescriptor descriptor = new DeviceDescriptor();
+						nint bluetoothLink = NativeBackendRouter.FindDevice(device, "bluetooth", "link");
+						descriptor.IsEnabled = bluetoothLink != System.IntPtr.Zero;
+						descriptor.DisplayName = (string)NativeBackendRouter.GetDriver(inputDevice);
+						descriptor.HardwareName = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.GetSysAttribute(inputDevice, "name"));
+						try {
+							descriptor.VendorId = System.Convert.ToInt32((string)NativeBackendRouter.GetSysAttribute(inputDevice, "id/vendor"), 16);
+						} catch {
+						}
+						try {
+							descriptor.ProductId = System.Convert.ToInt32((string)NativeBackendRouter.GetSysAttribute(inputDevice, "id/product"), 16);
+						} catch {
+						}
+						if (!JoystickQuirks.DgsMrcJrgmsvwdKWSgAIwGzeCBmA((ushort)descriptor.VendorId, (ushort)descriptor.ProductId)) {
+							descriptors.Add(descriptor);
+							descriptor.ProductName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "id/bustype");
+							descriptor.SerialNumber = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "id/version");
+							if (descriptor.IsEnabled) {
+								descriptor.ManufacturerName = (string)NativeBackendRouter.GetSysAttribute(bluetoothLink, "address");
+								descriptor.HardwareIdentifier = descriptor.HardwareName;
+							} else {
+								nint usbDevice = NativeBackendRouter.FindDevice(device, "usb", "usb_device");
+								if (usbDevice != System.IntPtr.Zero) {
+									descriptor.InstanceName = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.GetSysAttribute(usbDevice, "manufacturer"));
+									descriptor.HardwareIdentifier = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.GetSysAttribute(usbDevice, "product"));
+									descriptor.UniqueKey = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.GetSysAttribute(usbDevice, "serial"));
+								} else {
+									descriptor.HardwareIdentifier = descriptor.HardwareName;
+								}
+							}
+							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.OdyUpOXNHmmtyseRxMyaqEpoIBt = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/key");
+							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.gWEfHfvOIEnjTwDkOYNiXSUfBGO = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/led");
+							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.VAYuzuUhhRhDAEcGzBtsCtIQDJaD = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/msc");
+							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.CLimscAQuTxmsHFtfcCkJWDGybz = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/rel");
+							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.VdgggkxBdEpyHcluWnenNxZHioq = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/snd");
+							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.jCxNqOJYMqAOTOzeuKdwLqgSqYu = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/sw");
+							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.PMCXhVYsLcjkNYUVBvHlasPCmf = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/ff");
+							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.JNYYWHLXaskJYRUYjfZusPFZUmo = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/abs");
+							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.wpxAYwcsXIctsEQJTjYPkXEGLAX = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/ev");
+							descriptor.Alias = (string)NativeBackendRouter.GetDriver(device);
+							descriptor.Tag = (string)NativeBackendRouter.GetDevNode(device);
+							descriptor.Identifier = (string)NativeBackendRouter.GetDevNode(device);
+							descriptor.Suffix = (string)NativeBackendRouter.GetDevPath(device);
+							descriptor.Category = (string)NativeBackendRouter.GetSysPath(device);
+							descriptor.Description = (string)NativeBackendRouter.GetSysName(device);
+							descriptor.IsHidden = NativeBackendRouter.GetDeviceMajor(device) == 1;
+							descriptor.InitializeIdentity();
+						}
+					}
+					NativeBackendRouter.FreeResources(device);
+				}
+				entry = NativeBackendRouter.GetUserData(entry);
+			}
+		} catch {
+		} finally {
+			if (enumerator != System.IntPtr.Zero) {
+				NativeBackendRouter.DisposeHandle(enumerator);
+			}
+		}
+		UpdateDevices(descriptors);
+	}
+	private void UpdateDevices(System.Collections.Generic.List<DeviceDescriptor> descriptors) {
+		DeviceDescriptor descriptor = default;
+		DeviceFilter existing = default;
+		SupportedDevice created = default;
+		int i = default;
+		System.Collections.Generic.List<DeviceInfo> updated = new System.Collections.Generic.List<DeviceInfo>();
+		System.Threading.Monitor.Enter(devices);
+		try {
+			for (int index = 0; index < descriptors.Count; index++) {
+				descriptor = descriptors[index];
+				if (descriptor == null) {
+					continue;
+				}
+				existing = FindMatchingDevice(devices, descriptor);
+				if (existing != null) {
+					updated.Add((DeviceInfo)existing);
+				} else {
+					created = new SupportedDevice(descriptor);
+					if (!created.apVqkCmeTqxikczVWGhchcslsNC) {
+						created.Dispose();
+						continue;
+					}
+					updated.Add((DeviceInfo)created);
+				}
+			}
+			devices.Clear();
+			for (i = 0; i < updated.Count; i++) {
+				devices.Add(updated[i]);
+			}
+		} finally {
+			System.Threading.Monitor.Exit(devices);
+		}
+	}
+	private void RefreshDevices() {
+		EnumerateDevices(contextHandle);
+		if (DevicesChanged != null) {
+			DevicesChanged();
+		}
+	}
+	private DeviceFilter FindMatchingDevice(System.Collections.Generic.List<DeviceInfo> deviceList, DeviceDescriptor descriptor) {
+		if (deviceList == null) {
+			return null;
+		}
+		if (descriptor == null) {
+			return null;
+		}
+		for (int index = 0; index < deviceList.Count; index++) {
+			DeviceFilter candidate = deviceList[index] as DeviceFilter;
+			if (candidate == null) {
+				continue;
+			}
+			if (candidate.Matches(descriptor)) {
+				return candidate;
+			}
+		}
+		return null;
+	}
+	private static bool IsJoystick(nint deviceHandle) {
+		if (HasJoystickProperty(deviceHandle)) {
+			return true;
+		}
+		for (int index = 0; index < 32; index++) {
+			string jsDevice = (string)NativeBackendRouter.GetSysAttribute(deviceHandle, "js" + index + "/dev");
+			if (!string.IsNullOrEmpty(jsDevice)) {
+				return true;
+			}
+		}
+		try {
+			ushort vendorId = (ushort)System.Convert.ToInt32((string)NativeBackendRouter.GetSysAttribute(deviceHandle, "id/vendor"), 16);
+			ushort productId = (ushort)System.Convert.ToInt32((string)NativeBackendRouter.GetSysAttribute(deviceHandle, "id/product"), 16);
+			if (SupportedDevice.rbgRwcKujElTPjzawdjbVGymFoDa(vendorId, productId)) {
+				return true;
+			}
+		} catch {
+			return false;
+		}
+		return false;
+	}
+	private static bool HasJoystickProperty(nint deviceHandle) {
+		string value = (string)NativeBackendRouter.GetAttributeValue(deviceHandle, JoystickPropertyName);
+		if (string.IsNullOrEmpty(value)) {
+			return false;
+		}
+		int index;
+		if (!int.TryParse(value, out index)) {
+			return false;
+		}
+		return index > 0;
+	}
+	private void MonitorThreadProc() {
+		while (!shutdownRequested) {
+			PollMonitor(monitorFd, monitorHandle);
+			System.Threading.Thread.Sleep(PollIntervalMs);
+		}
+	}
+	private void PollMonitor(int fd, nint monitor) {
+		nint device = default;
+		DeviceEventKey eventKey;
+		System.Threading.Monitor.Enter(pendingEvents);
+		try {
+			EvdevInterop.jummEHcRGoHKHjFnuVPhWSHzaxi(readSet);
+			EvdevInterop.RrKESEgJWoULjgbTkGzLXNjaFrTa(fd, readSet);
+			while (EvdevInterop.pgShrMLdZBGymiIzbbYgsAeLeoX(fd + 1, (nint)readSet, System.IntPtr.Zero, System.IntPtr.Zero, (nint)selectTimeout) >= 0) {
+				if (!EvdevInterop.jUVXCWSlIdKVOQlrBdPHUfbUGkN(fd, readSet)) {
+					break;
+				}
+				device = NativeBackendRouter.GetWatchHandleFor(monitor);
+				if (device == System.IntPtr.Zero) {
+					break;
+				}
+				_ = (string)NativeBackendRouter.GetTagValue(device);
+				eventKey = new DeviceEventKey((string)NativeBackendRouter.GetDevNode(device), (string)NativeBackendRouter.GetSubsystem(device), (string)NativeBackendRouter.GetSysName(device), (string)NativeBackendRouter.GetTagValue(device));
+				pendingEvents.Enqueue(eventKey);
+				NativeBackendRouter.FreeResources(device);
+			}
+		} finally {
+			System.Threading.Monitor.Exit(pendingEvents);
+		}
+	}
+	private void RequestShutdown(bool waitForExit) {
+		if (monitorThread == null) {
+			return;
+		}
+		shutdownRequested = true;
+		if (!waitForExit) {
+			return;
+		}
+		while (monitorThread.IsAlive) {
+		}
+	}
+	public void Dispose() {
+		ReleaseResources(true);
+		System.GC.SuppressFinalize(this);
+	}
+	~DeviceMonitor() {
+		ReleaseResources(false);
+	}
+	protected virtual void ReleaseResources(bool disposing) {
+		if (disposed) {
+			return;
+		}
+		if (disposing) {
+			for (int index = 0; index < devices.Count; index++) {
+				if (devices[index] == null) {
+					continue;
+				}
+				devices[index].Dispose();
+			}
+			devices.Clear();
+		}
+		RequestShutdown(true);
+		if (contextHandle != System.IntPtr.Zero) {
+			NativeBackendRouter.ReleaseHandle(contextHandle);
+		}
+		disposed = true;
+	}
+}
