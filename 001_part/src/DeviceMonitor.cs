@@ -129,15 +129,15 @@ internal class DeviceMonitor : System.IDisposable {
 									descriptor.HardwareIdentifier = descriptor.HardwareName;
 								}
 							}
-							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.OdyUpOXNHmmtyseRxMyaqEpoIBt = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/key");
-							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.gWEfHfvOIEnjTwDkOYNiXSUfBGO = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/led");
-							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.VAYuzuUhhRhDAEcGzBtsCtIQDJaD = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/msc");
-							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.CLimscAQuTxmsHFtfcCkJWDGybz = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/rel");
-							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.VdgggkxBdEpyHcluWnenNxZHioq = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/snd");
-							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.jCxNqOJYMqAOTOzeuKdwLqgSqYu = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/sw");
-							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.PMCXhVYsLcjkNYUVBvHlasPCmf = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/ff");
-							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.JNYYWHLXaskJYRUYjfZusPFZUmo = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/abs");
-							descriptor.HbNtqOFuyMPidUisyFITHVYeySUN.wpxAYwcsXIctsEQJTjYPkXEGLAX = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/ev");
+							descriptor.Labels.KeyName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/key");
+							descriptor.Labels.ButtonName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/led");
+							descriptor.Labels.AxisName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/msc");
+							descriptor.Labels.NegativeName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/rel");
+							descriptor.Labels.PositiveName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/snd");
+							descriptor.Labels.HalfAxisName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/sw");
+							descriptor.Labels.Caption = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/ff");
+							descriptor.Labels.Tooltip = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/abs");
+							descriptor.Labels.Hint = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/ev");
 							descriptor.Alias = (string)NativeBackendRouter.GetDriver(device);
 							descriptor.Tag = (string)NativeBackendRouter.GetDevNode(device);
 							descriptor.Identifier = (string)NativeBackendRouter.GetDevNode(device);
@@ -178,7 +178,7 @@ internal class DeviceMonitor : System.IDisposable {
 					updated.Add((DeviceInfo)existing);
 				} else {
 					created = new SupportedDevice(descriptor);
-					if (!created.apVqkCmeTqxikczVWGhchcslsNC) {
+					if (!created.IsConnected) {
 						created.Dispose();
 						continue;
 					}
@@ -230,7 +230,7 @@ internal class DeviceMonitor : System.IDisposable {
 		try {
 			ushort vendorId = (ushort)System.Convert.ToInt32((string)NativeBackendRouter.GetSysAttribute(deviceHandle, "id/vendor"), 16);
 			ushort productId = (ushort)System.Convert.ToInt32((string)NativeBackendRouter.GetSysAttribute(deviceHandle, "id/product"), 16);
-			if (SupportedDevice.rbgRwcKujElTPjzawdjbVGymFoDa(vendorId, productId)) {
+			if (SupportedDevice.IsSupportedDevice(vendorId, productId)) {
 				return true;
 			}
 		} catch {

@@ -185,22 +185,22 @@ internal class JoystickInputManager : PlatformInputManager
 			var j = new JoystickEntry(_GetHardwareJoystickMap);
 
 			j.joystick = device;
-			j.joystickId = info.instanceGuid;
-			j.instanceName = info.productName;
-			j.productName = info.productName;
-			j.systemDeviceName = info.systemDeviceName;
-			j.pidVid = info.pidVid;
-			j.productId = info.productId;
-			j.vendorId = info.vendorId;
-			j.controllerKind = info.controllerKind;
-			j.sortKey = device.sortKey;
-			j.hardwareAxisCount = device.axisCount;
-			j.hardwareButtonCount = device.buttonCount;
-			j.hardwareHatCount = device.hatCount;
-			j.isBluetoothDevice = info.isBluetoothDevice;
-			j.supportsVibration = info.supportsVibration;
-			j.localVibrationMotorCount = info.vibrationMotorCount;
-			j.extension = info.extension;
+			j.joystickId = info.InstanceGuid;
+			j.instanceName = info.DeviceName;
+			j.productName = info.DeviceName;
+			j.systemDeviceName = info.DisplayName;
+			j.pidVid = info.VendorProductId;
+			j.productId = info.ProductId;
+			j.vendorId = info.VendorId;
+			j.controllerKind = info.ControllerType;
+			j.sortKey = device.JoystickId;
+			j.hardwareAxisCount = device.AxisCount;
+			j.hardwareButtonCount = device.ButtonCount;
+			j.hardwareHatCount = device.HatCount;
+			j.isBluetoothDevice = info.IsVirtual;
+			j.supportsVibration = info.HasForceFeedback;
+			j.localVibrationMotorCount = info.MotorCount;
+			j.extension = info.Extension;
 
 			info.Acquire(); // take the device for this process
 			j.InitializeState();
@@ -384,7 +384,7 @@ internal class JoystickInputManager : PlatformInputManager
 		int deviceCount = devices.Count;
 		for(int i = 0; i < deviceCount; i++) {
 			if(devices[i] == null) continue;
-			if(!IsKnownJoystick(((DeviceInfo)devices[i]).instanceGuid)) return true;
+			if(!IsKnownJoystick(((DeviceInfo)devices[i]).InstanceGuid)) return true;
 		}
 
 		// Check for disconnected devices
@@ -410,7 +410,7 @@ internal class JoystickInputManager : PlatformInputManager
 		int deviceCount = devices.Count;
 		for(int i = 0; i < deviceCount; i++) {
 			if(devices[i] == null) continue;
-			if(((DeviceInfo)devices[i]).instanceGuid == joystickId) return true;
+			if(((DeviceInfo)devices[i]).InstanceGuid == joystickId) return true;
 		}
 		return false;
 	}
@@ -572,7 +572,7 @@ internal class JoystickInputManager : PlatformInputManager
 			UpdateButtons();
 
 			if(!_hasReceivedInput) {
-				if (joystick.hasInput) _hasReceivedInput = true;
+				if (joystick.HasChangedElements) _hasReceivedInput = true;
 			}
 		}
 
@@ -860,12 +860,12 @@ internal class JoystickInputManager : PlatformInputManager
 		}
 
 		private string CreateHardwareIdentifier() {
-			return Rewired.Utils.InputTools.FormatHardwareIdentifierString(string.Format("{0}{1}{2}{3}{4}", Rewired.ReInput.currentPlatform.ToString(), joystick.inputSource, productName, productId, pidVid.ToProductGuid()));
+			return Rewired.Utils.InputTools.FormatHardwareIdentifierString(string.Format("{0}{1}{2}{3}{4}", Rewired.ReInput.currentPlatform.ToString(), joystick.Source, productName, productId, pidVid.ToProductGuid()));
 		}
 
 		private void PopulateHardwareControllerMapInfo(BridgedControllerHWInfo info) {
 			info.inputManagerSource = InputSource.Linux;
-			info.inputSource = joystick.inputSource;
+			info.inputSource = joystick.Source;
 			info.deviceType = GetDeviceType(controllerKind);
 			info.hardwareIdentifier = CreateHardwareIdentifier();
 			info.hardwareAxisCount = hardwareAxisCount;

@@ -461,6 +461,18 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
+    public static IntPtr eClanagVDvbEBbOVytnzieuedipE(IntPtr handle) {
+        switch (libUdevType) {
+            case BackendKind.Primary:
+                return PrimaryNativeBinding.eClanagVDvbEBbOVytnzieuedipE(handle);
+            case BackendKind.Secondary:
+                return SecondaryNativeBinding.eClanagVDvbEBbOVytnzieuedipE(handle);
+            case BackendKind.Tertiary:
+                return TertiaryNativeBinding.eClanagVDvbEBbOVytnzieuedipE(handle);
+        }
+        return IntPtr.Zero;
+    }
+
     public static IntPtr GetNextDevice(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:

@@ -205,19 +205,19 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 			if (this.hasChangedElements) return true;
 			int i;
 			for (i = 0; i < axisCount; i++) {
-				if (axes[i].HasChanged) {
+				if (axes[i].IsActive) {
 					this.hasChangedElements = true;
 					return true;
 				}
 			}
 			for (i = 0; i < buttonCount; i++) {
-				if (buttons[i].HasChanged) {
+				if (buttons[i].IsActive) {
 					this.hasChangedElements = true;
 					return true;
 				}
 			}
 			for (i = 0; i < hatCount; i++) {
-				if (hats[i].HasChanged) {
+				if (hats[i].IsActive) {
 					this.hasChangedElements = true;
 					return true;
 				}
@@ -234,7 +234,7 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 	}
 	public int GetAxisRawValue(int index) {
 		if (index < 0 || index >= axisCount) return 0;
-		return axes[index].RawValue;
+		return axes[index].Value;
 	}
 	public bool GetButtonValue(int index) {
 		if (index < 0 || index >= buttonCount) return false;
