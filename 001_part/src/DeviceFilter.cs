@@ -10,7 +10,8 @@ internal abstract class DeviceFilter : DeviceInfo, IDisposable
     public DeviceDescriptor DeviceDescriptor { get { return descriptor; } }
     private readonly DeviceDescriptor descriptor;
 
-    private const int FeedbackBitCount = 50;
+    // FF_MAX (0x7f): the feature bits tested below run up to 97.
+    private const int FeedbackBitCount = 0x7f;
 
     private int handle = -1;
 
@@ -211,7 +212,7 @@ internal abstract class DeviceFilter : DeviceInfo, IDisposable
     {
         if (!IsOpen) return false;
         // Integer division rounds down, so one word is added; with a BitsPerLong of 64, words = 1
-        // + 50 / 64 = 1 and bitCount = 64.
+        // + 127 / 64 = 2 and bitCount = 128.
         int words = 1 + FeedbackBitCount / BitOps.BitsPerLong;
         int bitCount = words * BitOps.BitsPerLong;
         var buffer = new Rewired.Utils.Classes.Data.NativeBuffer(words * (Rewired.Utils.SystemInfo.is64Bit ? 8 : 4));
