@@ -7,7 +7,7 @@
 #   remove ID
 #   key|abs|rel ID CODE VALUE      (each followed by EV_SYN/SYN_REPORT)
 #   wait SECONDS
-# Logs opens, releases, effect uploads and play requests to the log file.
+# Logs devices added and removed, opens, releases, effect uploads and play requests to the log file.
 import ctypes, errno, os, shlex, socket, stat, struct, sys, threading, time
 from fusepy import FUSE, FuseOSError, Operations
 
@@ -178,10 +178,12 @@ def command(line):
             dev = devices[args[0]] = Device(args[0], number, opts)
             dev.write_sysfs()
             announce('add', dev)
+            log('add %s %s' % (dev.id, dev.event))
         elif verb == 'remove':
             dev = devices.pop(args[0])
             dev.remove_sysfs()
             announce('remove', dev)
+            log('remove %s %s' % (dev.id, dev.event))
         elif verb in TYPES:
             dev, code, value = devices[args[0]], int(args[1]), int(args[2])
             if verb == 'abs':
