@@ -63,7 +63,7 @@ internal sealed class Scene : IDisposable
         {
             case "take":
                 FPEInventoryManagerScript.eInventoryItems item;
-                if (!Enum.TryParse(target, out item)) return "no item named " + target;
+                if (!Enum.TryParse(target, out item) || !Enum.IsDefined(item)) return "no item named " + target;
                 inventory.addInventoryItem(item);
                 return null;
             case "use":
