@@ -35,8 +35,8 @@ internal static class StandInDevice
     {
         int before = Log().Length;
         Send(line);
-        string id = line.Split(' ')[1];
-        Until(() => Log().Skip(before).Any(l => l.StartsWith(line.Split(' ')[0] + " " + id + " ")), "the stand-in to " + line);
+        string[] words = line.Split(' ');
+        Until(() => Log().Skip(before).Any(l => l.StartsWith(words[0] + " " + words[1] + " ")), "the stand-in to " + line);
     }
 
     public static void Until(Func<bool> condition, string what, Action frame = null, double seconds = 5)
