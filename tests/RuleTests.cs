@@ -12,6 +12,9 @@ public class RuleTests
     {
         Assert.Equal(0, AxisAbsInfo.Create(-32768, 32767, 0, 0, 0).Zero);
         Assert.Equal(128, AxisAbsInfo.Create(0, 255, 0, 0, 0).Zero);
+        Assert.Equal(0, AxisAbsInfo.Create(-1, 1, 0, 0, 0).Zero);
+        Assert.Equal(0, AxisAbsInfo.Create(-127, 127, 0, 0, 0).Zero);
+        Assert.Equal(-25, AxisAbsInfo.Create(-100, 50, 0, 0, 0).Zero);
     }
 
     [Fact]

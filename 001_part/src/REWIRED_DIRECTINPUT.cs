@@ -46,7 +46,7 @@ internal class AxisAbsInfo
 		}
 		else
 		{
-			Zero = (max > 0) ? (max + 1 + min) : 0;
+			Zero = (max > 0) ? ((max + 1 + min) >> 1) : 0;
 		}
 	}
 
