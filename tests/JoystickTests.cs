@@ -105,6 +105,9 @@ public class JoystickTests
                 host.Frame();
                 Assert.Contains("upload j4pad type=0x50 id=-1 strong=32767 weak=0", StandInDevice.Log());
                 Assert.Contains(StandInDevice.Log(), l => l.StartsWith("play j4pad "));
+                ((SupportedDevice)((DeviceInputSource)host.manager.inputSource).GetJoysticks<JoystickDevice>().Single()).SetMotorSpeeds(1f, 0f);
+                host.Frame();
+                Assert.Contains("upload j4pad type=0x50 id=-1 strong=65535 weak=0", StandInDevice.Log());
             }
             Assert.Contains("upload j4pad type=0x50 id=-1 strong=0 weak=0", StandInDevice.Log());
         }

@@ -230,18 +230,18 @@ internal class JoystickReport : InputEventBase {
 
 	public ushort PayloadX {
 		get {
-			return this.ReadUShort(PayloadYOffset);
-		}
-		set {
-			this.Write(value, PayloadYOffset);
-		}
-	}
-	public ushort PayloadY {
-		get {
 			return this.ReadUShort(PayloadXOffset);
 		}
 		set {
 			this.Write(value, PayloadXOffset);
+		}
+	}
+	public ushort PayloadY {
+		get {
+			return this.ReadUShort(PayloadYOffset);
+		}
+		set {
+			this.Write(value, PayloadYOffset);
 		}
 	}
 

@@ -140,10 +140,10 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 		ushort level = (ushort)(Rewired.Utils.MathTools.Clamp01(powerLevel) * 65535.0f);
 		switch (motorIndex) {
 			case 0:
-				this.vibrationReport.PayloadY = level;
+				this.vibrationReport.PayloadX = level;
 				break;
 			case 1:
-				this.vibrationReport.PayloadX = level;
+				this.vibrationReport.PayloadY = level;
 				break;
 		}
 		this.isAcquired = true;
