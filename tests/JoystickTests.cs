@@ -38,7 +38,7 @@ public class JoystickTests
     public void InputReachesButtonsAxesHatsAndRelativeAxes()
     {
         StandInDevice.Plug("add j2pad name=\"J2 Pad\" " + Pad);
-        StandInDevice.Plug("add j2six name=\"J2 Six\" " + SixAxis);
+        StandInDevice.Plug("add j2six name=\"J2 Six\" " + SixAxis + " abs=0:0:255");
         try
         {
             using var host = new JoystickHost();
@@ -57,8 +57,9 @@ public class JoystickTests
             Thread.Sleep(1100); // hats ignore input for their first second
             Expect("abs j2pad 17 -1", () => pad.buttonValues[8] && pad.axisValues[3] == 1f);
             Assert.False(pad.buttonValues[12]);
-            Expect("rel j2six 0 175", () => six.axisValues[0] == 0.5f);
-            StandInDevice.Until(() => six.axisValues[0] == 0f, "the relative axis to time out", host.Frame);
+            Expect("abs j2six 0 255", () => six.axisValues[0] == 1f); // absolute and relative X apart
+            Expect("rel j2six 0 175", () => six.axisValues[1] == 0.5f);
+            StandInDevice.Until(() => six.axisValues[1] == 0f, "the relative axis to time out", host.Frame);
         }
         finally
         {

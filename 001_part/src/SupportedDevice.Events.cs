@@ -40,7 +40,7 @@ internal partial class SupportedDevice
                 if (buttonsByCode != null && buttonsByCode.TryGetValue(code, out button)) button.UpdateValue(value, time);
                 break;
             case EvRel:
-                if (axesByCode != null && axesByCode.TryGetValue(code, out axis) && !axis.Info.IsAbsolute) axis.AddValue(value, time);
+                if (axesByCode != null && axesByCode.TryGetValue(RelAxisCodeOffset + code, out axis) && !axis.Info.IsAbsolute) axis.AddValue(value, time);
                 break;
             case EvAbs:
                 if (axesByCode != null && axesByCode.TryGetValue(code, out axis) && axis.Info.IsAbsolute) axis.SetValue(value, time);

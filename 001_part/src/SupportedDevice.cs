@@ -7,6 +7,9 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 	private const int CapsEntryCount = 32;
 	private const int MinAbsAxisCode = 0;
 	private const int MaxAbsAxisCode = 46;
+	// Relative axes are keyed past the absolute codes (0..63), so absolute X and relative X keep
+	// separate entries.
+	private const int RelAxisCodeOffset = 64;
 	private int joystickId;
 	private bool capabilitiesRead;
 	private int buttonCount;
@@ -92,7 +95,7 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 		if (this.axisCount > 0) {
 			this.axesByCode = new System.Collections.Generic.Dictionary<int, ControllerElement>();
 			for (i = 0; i < axisCount; i++) {
-				this.axesByCode.Add(axes[i].KeyCode, axes[i]);
+				this.axesByCode.Add(axes[i].Info.IsAbsolute ? axes[i].KeyCode : RelAxisCodeOffset + axes[i].KeyCode, axes[i]);
 			}
 		}
 		if (this.hatCount > 0) {
