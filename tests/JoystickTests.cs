@@ -96,6 +96,29 @@ public class JoystickTests
     }
 
     [Fact]
+    public void PadOfAPairThatComesBackOnANewNodeTakesTheFirstPadsId()
+    {
+        StandInDevice.Plug("add j6a name=\"J6 Pad\" " + Pad);
+        StandInDevice.Plug("add j6b name=\"J6 Pad\" " + Pad);
+        try
+        {
+            using var host = new JoystickHost();
+            Assert.Equal(new[] { 0, 1 }, host.joysticks.Keys.OrderBy(id => id));
+            StandInDevice.Plug("remove j6a");
+            StandInDevice.Plug("remove j6b");
+            StandInDevice.Plug("add j6c name=\"J6 Pad\" " + Pad);
+            StandInDevice.Until(() => host.joysticks.Count == 1, "one J6 Pad to come back", host.Frame);
+            Assert.Equal(0, host.joysticks.Keys.Single());
+        }
+        finally
+        {
+            StandInDevice.Send("remove j6a");
+            StandInDevice.Send("remove j6b");
+            StandInDevice.Plug("remove j6c");
+        }
+    }
+
+    [Fact]
     public void RumbleUploadsAndPlaysAnEffectThenStops()
     {
         StandInDevice.Plug("add j4pad name=\"J4 Pad\" " + Pad);

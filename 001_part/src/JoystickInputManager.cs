@@ -337,6 +337,7 @@ internal class JoystickInputManager : PlatformInputManager
 
 				joystick.CopyFrom(old);
 				_registry.Register(joystick);
+				break;
 			}
 		}
 	}
