@@ -25,6 +25,16 @@ public class RuleTests
     }
 
     [Fact]
+    public void InstanceGuidTellsApartDevicesOnOneNodeWithOtherPaths()
+    {
+        var first = new DeviceDescriptor { Identifier = "/dev/input/event5", Suffix = "/devices/virtual/input/input5/event5" };
+        var second = new DeviceDescriptor { Identifier = "/dev/input/event5", Suffix = "/devices/virtual/input/input9/event5" };
+        first.InitializeIdentity();
+        second.InitializeIdentity();
+        Assert.NotEqual(first.HashGuid, second.HashGuid);
+    }
+
+    [Fact]
     public void HatAngleIsNeutralOrClockwiseFromUp()
     {
         Rewired.ReInput.configVars = new Rewired.Data.ConfigVars();

@@ -36,11 +36,12 @@ class DeviceDescriptor
     public void InitializeIdentity()
     {
         VendorProductPair = new PidVid((ushort)ProductId, (ushort)VendorId);
+        string identity = Identifier;
         if (!string.IsNullOrEmpty(Suffix))
         {
-            string.Concat(Identifier, Suffix);
+            identity = string.Concat(Identifier, Suffix);
         }
-        HashGuid = MiscTools.CreateGuidHashSHA1(Identifier);
+        HashGuid = MiscTools.CreateGuidHashSHA1(identity);
     }
     public bool Matches(DeviceDescriptor c)
     {
