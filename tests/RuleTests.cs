@@ -22,6 +22,9 @@ public class RuleTests
     {
         Assert.Equal(0f, ControllerElement.CreateAbsolute(1, new AbsInfo(128, 0, 255, 0, 0, 0)).NormalizedValue);
         Assert.Equal(1f, ControllerElement.CreateAbsolute(1, new AbsInfo(255, 0, 255, 0, 0, 0)).NormalizedValue);
+        var relative = ControllerElement.CreateSimple(0);
+        relative.IsRelative = true; // with no range
+        Assert.Equal(0f, relative.NormalizedValue);
     }
 
     [Fact]

@@ -30,7 +30,7 @@ class ControllerElement : InputElement
             if (isRelative)
             {
                 int zero = (relativeInfo != null) ? relativeInfo.Zero : 0;
-                if (relativeInfo.Timeout > 0f && ReInput.realTime > lastUpdateTime + relativeInfo.Timeout)
+                if (relativeInfo != null && relativeInfo.Timeout > 0f && ReInput.realTime > lastUpdateTime + relativeInfo.Timeout)
                 {
                     RawValue = zero;
                 }
