@@ -185,6 +185,9 @@ internal class DeviceMonitor : System.IDisposable {
 					updated.Add((DeviceInfo)created);
 				}
 			}
+			for (i = 0; i < devices.Count; i++) {
+				if (!updated.Contains(devices[i])) devices[i].Dispose();
+			}
 			devices.Clear();
 			for (i = 0; i < updated.Count; i++) {
 				devices.Add(updated[i]);
@@ -311,6 +314,11 @@ internal class DeviceMonitor : System.IDisposable {
 			devices.Clear();
 		}
 		RequestShutdown(true);
+		if (monitorHandle != System.IntPtr.Zero) {
+			NativeBackendRouter.ResetHandle(monitorHandle);
+		}
+		if (readSet != null) readSet.Dispose();
+		if (selectTimeout != null) selectTimeout.Dispose();
 		if (contextHandle != System.IntPtr.Zero) {
 			NativeBackendRouter.ReleaseHandle(contextHandle);
 		}

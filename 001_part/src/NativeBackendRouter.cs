@@ -494,7 +494,7 @@ internal static class NativeBackendRouter {
             return IntPtr.Zero;
         }
         if (string.IsNullOrEmpty(subsystem)) {
-            throw new ArgumentNullException("subsystem cannot be blank.");
+            throw new ArgumentNullException("subsystem", "subsystem cannot be blank.");
         }
         try {
             IntPtr current = handle;

@@ -405,6 +405,10 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 		// cleanup run once.
 		if (this.disposed) return;
 		base.Dispose(manual);
+		if (manual) {
+			if (keyStateBuffer != null) keyStateBuffer.Dispose();
+			if (outputBuffer != null) outputBuffer.Dispose();
+		}
 		this.disposed = true;
 	}
 	public void GetHatDebugData(int index, out string eventType, out string deviceEventStatesString) {
