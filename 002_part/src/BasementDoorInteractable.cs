@@ -41,7 +41,7 @@ public class BasementDoorInteractable : FPEInteractableActivateScript {
                 this.gameObject.GetComponent<AudioSource>().clip = doorUnlockSound;
                 this.gameObject.GetComponent<AudioSource>().Play();
             }
-        } else {
+        } else if(isLocked) {
             interactionString = "It's locked.";
             this.gameObject.GetComponent<AudioSource>().clip = doorLockedSound;
             this.gameObject.GetComponent<AudioSource>().Play();

@@ -47,9 +47,9 @@ public class ToolboxInteractable : FPEInteractableActivateScript {
 
                         }
                     }
-                 else
+                 else if (isLocked == true)
                  {
-                    // Without the key, every use sets this prompt and plays the locked sound.
+                    // Without the key, each use while locked sets this prompt and plays the locked sound.
                     interactionString = "It's locked.";
                      this.gameObject.GetComponent<AudioSource>().clip = doorLockedSound;
                      this.gameObject.GetComponent<AudioSource>().Play();
