@@ -40,10 +40,10 @@ internal partial class SupportedDevice
                 if (buttonsByCode != null && buttonsByCode.TryGetValue(code, out button)) button.UpdateValue(value, time);
                 break;
             case EvRel:
-                if (axesByCode != null && axesByCode.TryGetValue(RelAxisCodeOffset + code, out axis) && !axis.Info.IsAbsolute) axis.AddValue(value, time);
+                if (axesByCode != null && axesByCode.TryGetValue(RelAxisCodeOffset + code, out axis)) axis.AddValue(value, time);
                 break;
             case EvAbs:
-                if (axesByCode != null && axesByCode.TryGetValue(code, out axis) && axis.Info.IsAbsolute) axis.SetValue(value, time);
+                if (axesByCode != null && axesByCode.TryGetValue(code, out axis)) axis.SetValue(value, time);
                 else if (hatsByCode != null && hatsByCode.TryGetValue(code, out hat)) hat.UpdateAxis(value, 0, time);
                 else if (hatsByCode != null && hatsByCode.TryGetValue(code - 1, out hat) && hat.SecondKeyCode == code) hat.UpdateAxis(value, 1, time);
                 break;
