@@ -76,15 +76,15 @@ internal class DeviceMonitor : System.IDisposable {
 		return result;
 	}
 	private void CreateMonitor(nint context) {
-		readSet = EvdevInterop.LVwAvIRSVmYNrQhMOyBxYMIenrd();
-		selectTimeout = new Rewired.Utils.Classes.Data.NativeBuffer(EvdevConstants.ynhQlDwMklCbVAHZqVqdFtFSgzDM.NOWrAyiXxztkNapVMBSoELxwnVr);
+		readSet = EvdevInterop.CreateFdSet();
+		selectTimeout = new Rewired.Utils.Classes.Data.NativeBuffer(EvdevConstants.Timeval.Size);
 		monitorHandle = NativeBackendRouter.OpenFileByName(context, "udev");
 		NativeBackendRouter.AddFilterMatch(monitorHandle, "input", null);
 		NativeBackendRouter.GetFileDescriptor(monitorHandle);
 		monitorFd = NativeBackendRouter.GetWatchFlags(monitorHandle);
 	}
 	private void EnumerateDevices(nint context) {
-		JoystickQuirks.CHlhBgqenUjWcvAZDLKtgoKUDjL();
+		JoystickQuirks.Initialize();
 		nint enumerator = System.IntPtr.Zero;
 		System.Collections.Generic.List<DeviceDescriptor> descriptors = new System.Collections.Generic.List<DeviceDescriptor>();
 		try {
@@ -92,7 +92,7 @@ internal class DeviceMonitor : System.IDisposable {
 			NativeBackendRouter.QueryAttributeCode(enumerator, "input");
 			NativeBackendRouter.SetTag(enumerator, "event*");
 			NativeBackendRouter.GetPriority(enumerator);
-			nint entry = NativeBackendRouter.eClanagVDvbEBbOVytnzieuedipE(enumerator);
+			nint entry = NativeBackendRouter.udev_enumerate_get_list_entry(enumerator);
 			while (entry != System.IntPtr.Zero) {
 				string sysPath = (string)NativeBackendRouter.GetDeviceNodeName(entry);
 				nint device = NativeBackendRouter.OpenMonitor(context, sysPath);
@@ -112,7 +112,7 @@ internal class DeviceMonitor : System.IDisposable {
 							descriptor.ProductId = System.Convert.ToInt32((string)NativeBackendRouter.GetSysAttribute(inputDevice, "id/product"), 16);
 						} catch {
 						}
-						if (!JoystickQuirks.DgsMrcJrgmsvwdKWSgAIwGzeCBmA((ushort)descriptor.VendorId, (ushort)descriptor.ProductId)) {
+						if (!JoystickQuirks.IsIgnored((ushort)descriptor.VendorId, (ushort)descriptor.ProductId)) {
 							descriptors.Add(descriptor);
 							descriptor.ProductName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "id/bustype");
 							descriptor.SerialNumber = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "id/version");
@@ -263,10 +263,10 @@ internal class DeviceMonitor : System.IDisposable {
 		DeviceEventKey eventKey;
 		System.Threading.Monitor.Enter(pendingEvents);
 		try {
-			EvdevInterop.jummEHcRGoHKHjFnuVPhWSHzaxi(readSet);
-			EvdevInterop.RrKESEgJWoULjgbTkGzLXNjaFrTa(fd, readSet);
-			while (EvdevInterop.pgShrMLdZBGymiIzbbYgsAeLeoX(fd + 1, (nint)readSet, System.IntPtr.Zero, System.IntPtr.Zero, (nint)selectTimeout) >= 0) {
-				if (!EvdevInterop.jUVXCWSlIdKVOQlrBdPHUfbUGkN(fd, readSet)) {
+			EvdevInterop.FdZero(readSet);
+			EvdevInterop.FdSet(fd, readSet);
+			while (EvdevInterop.Select(fd + 1, (nint)readSet, System.IntPtr.Zero, System.IntPtr.Zero, (nint)selectTimeout) >= 0) {
+				if (!EvdevInterop.FdIsSet(fd, readSet)) {
 					break;
 				}
 				device = NativeBackendRouter.GetWatchHandleFor(monitor);

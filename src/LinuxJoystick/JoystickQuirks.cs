@@ -6,7 +6,7 @@ internal static class JoystickQuirks
     private static HashSet<uint> ignoredDevices;
 
     // Builds the lookup once.
-    public static void CHlhBgqenUjWcvAZDLKtgoKUDjL()
+    public static void Initialize()
     {
         if (ignoredDevices != null) return;
         ignoredDevices = new HashSet<uint>
@@ -17,9 +17,9 @@ internal static class JoystickQuirks
     }
 
     // Whether discovery skips this vendor/product pair.
-    public static bool DgsMrcJrgmsvwdKWSgAIwGzeCBmA(ushort vendorId, ushort productId)
+    public static bool IsIgnored(ushort vendorId, ushort productId)
     {
-        CHlhBgqenUjWcvAZDLKtgoKUDjL();
+        Initialize();
         return ignoredDevices.Contains(Key(vendorId, productId));
     }
 

@@ -48,13 +48,13 @@ internal static class EvdevInterop
     private const int FdSetSize = 128;
 
     // A new fd_set.
-    public static NativeBuffer LVwAvIRSVmYNrQhMOyBxYMIenrd()
+    public static NativeBuffer CreateFdSet()
     {
         return new NativeBuffer(FdSetSize);
     }
 
     // FD_ZERO
-    public static void jummEHcRGoHKHjFnuVPhWSHzaxi(NativeBuffer set)
+    public static void FdZero(NativeBuffer set)
     {
         for (int i = 0; i < set.Length; i++)
         {
@@ -63,28 +63,27 @@ internal static class EvdevInterop
     }
 
     // FD_SET
-    public static void RrKESEgJWoULjgbTkGzLXNjaFrTa(int fd, NativeBuffer set)
+    public static void FdSet(int fd, NativeBuffer set)
     {
         set[fd / 8] = (byte)(set[fd / 8] | (1 << (fd % 8)));
     }
 
     // FD_ISSET
-    public static bool jUVXCWSlIdKVOQlrBdPHUfbUGkN(int fd, NativeBuffer set)
+    public static bool FdIsSet(int fd, NativeBuffer set)
     {
         return (set[fd / 8] & (1 << (fd % 8))) != 0;
     }
 
-    // select
     [DllImport("libc", EntryPoint = "select", SetLastError = true)]
-    public static extern int pgShrMLdZBGymiIzbbYgsAeLeoX(int nfds, IntPtr readFds, IntPtr writeFds, IntPtr exceptFds, IntPtr timeout);
+    public static extern int Select(int nfds, IntPtr readFds, IntPtr writeFds, IntPtr exceptFds, IntPtr timeout);
 }
 
 internal static class EvdevConstants
 {
-    public static class ynhQlDwMklCbVAHZqVqdFtFSgzDM
+    public static class Timeval
     {
         // sizeof(struct timeval)
-        public static readonly int NOWrAyiXxztkNapVMBSoELxwnVr = 2 * IntPtr.Size;
+        public static readonly int Size = 2 * IntPtr.Size;
     }
 
     public static class InputEventLayout

@@ -461,14 +461,14 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
-    public static IntPtr eClanagVDvbEBbOVytnzieuedipE(IntPtr handle) {
+    public static IntPtr udev_enumerate_get_list_entry(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.eClanagVDvbEBbOVytnzieuedipE(handle);
+                return PrimaryNativeBinding.udev_enumerate_get_list_entry(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.eClanagVDvbEBbOVytnzieuedipE(handle);
+                return SecondaryNativeBinding.udev_enumerate_get_list_entry(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.eClanagVDvbEBbOVytnzieuedipE(handle);
+                return TertiaryNativeBinding.udev_enumerate_get_list_entry(handle);
         }
         return IntPtr.Zero;
     }

@@ -75,7 +75,7 @@ internal static class PrimaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_enumerate_get_udev")]
     public static extern IntPtr GetEnumerator(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_get_list_entry")]
-    public static extern IntPtr eClanagVDvbEBbOVytnzieuedipE(IntPtr handle);
+    public static extern IntPtr udev_enumerate_get_list_entry(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_parent")]
     public static extern IntPtr GetNextDevice(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devpath")]
@@ -250,7 +250,7 @@ internal static class SecondaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_enumerate_get_udev")]
     public static extern IntPtr GetEnumerator(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_get_list_entry")]
-    public static extern IntPtr eClanagVDvbEBbOVytnzieuedipE(IntPtr handle);
+    public static extern IntPtr udev_enumerate_get_list_entry(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_parent")]
     public static extern IntPtr GetNextDevice(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devpath")]
@@ -425,7 +425,7 @@ internal static class TertiaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_enumerate_get_udev")]
     public static extern IntPtr GetEnumerator(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_get_list_entry")]
-    public static extern IntPtr eClanagVDvbEBbOVytnzieuedipE(IntPtr handle);
+    public static extern IntPtr udev_enumerate_get_list_entry(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_parent")]
     public static extern IntPtr GetNextDevice(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devpath")]
