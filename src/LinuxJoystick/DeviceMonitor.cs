@@ -18,7 +18,7 @@ internal class DeviceMonitor : System.IDisposable {
 		processingEvents = new System.Collections.Generic.Queue<DeviceEventKey>();
 		devices = new System.Collections.Generic.List<DeviceInfo>();
 		try {
-			contextHandle = NativeBackendRouter.OpenHandle();
+			contextHandle = NativeBackendRouter.udev_new();
 			if (contextHandle == System.IntPtr.Zero) {
 				return;
 			}
@@ -78,84 +78,84 @@ internal class DeviceMonitor : System.IDisposable {
 	private void CreateMonitor(nint context) {
 		readSet = EvdevInterop.CreateFdSet();
 		selectTimeout = new Rewired.Utils.Classes.Data.NativeBuffer(EvdevConstants.Timeval.Size);
-		monitorHandle = NativeBackendRouter.OpenFileByName(context, "udev");
-		NativeBackendRouter.AddFilterMatch(monitorHandle, "input", null);
-		NativeBackendRouter.GetFileDescriptor(monitorHandle);
-		monitorFd = NativeBackendRouter.GetWatchFlags(monitorHandle);
+		monitorHandle = NativeBackendRouter.udev_monitor_new_from_netlink(context, "udev");
+		NativeBackendRouter.udev_monitor_filter_add_match_subsystem_devtype(monitorHandle, "input", null);
+		NativeBackendRouter.udev_monitor_enable_receiving(monitorHandle);
+		monitorFd = NativeBackendRouter.udev_monitor_get_fd(monitorHandle);
 	}
 	private void EnumerateDevices(nint context) {
 		JoystickQuirks.Initialize();
 		nint enumerator = System.IntPtr.Zero;
 		System.Collections.Generic.List<DeviceDescriptor> descriptors = new System.Collections.Generic.List<DeviceDescriptor>();
 		try {
-			enumerator = NativeBackendRouter.GetChildHandle(context);
-			NativeBackendRouter.QueryAttributeCode(enumerator, "input");
-			NativeBackendRouter.SetTag(enumerator, "event*");
-			NativeBackendRouter.GetPriority(enumerator);
+			enumerator = NativeBackendRouter.udev_enumerate_new(context);
+			NativeBackendRouter.udev_enumerate_add_match_subsystem(enumerator, "input");
+			NativeBackendRouter.udev_enumerate_add_match_sysname(enumerator, "event*");
+			NativeBackendRouter.udev_enumerate_scan_devices(enumerator);
 			nint entry = NativeBackendRouter.udev_enumerate_get_list_entry(enumerator);
 			while (entry != System.IntPtr.Zero) {
-				string sysPath = (string)NativeBackendRouter.GetDeviceNodeName(entry);
-				nint device = NativeBackendRouter.OpenMonitor(context, sysPath);
+				string sysPath = (string)NativeBackendRouter.udev_list_entry_get_name(entry);
+				nint device = NativeBackendRouter.udev_device_new_from_syspath(context, sysPath);
 				if (device != System.IntPtr.Zero) {
-					nint inputDevice = NativeBackendRouter.GetNextDevice(device);
-					if (inputDevice != System.IntPtr.Zero && NativeBackendRouter.GetDevPath(inputDevice).ToString().StartsWith("input") && IsJoystick(inputDevice)) {
+					nint inputDevice = NativeBackendRouter.udev_device_get_parent(device);
+					if (inputDevice != System.IntPtr.Zero && NativeBackendRouter.udev_device_get_sysname(inputDevice).ToString().StartsWith("input") && IsJoystick(inputDevice)) {
 						DeviceDescriptor descriptor = new DeviceDescriptor();
 						nint bluetoothLink = NativeBackendRouter.FindDevice(device, "bluetooth", "link");
 						descriptor.IsEnabled = bluetoothLink != System.IntPtr.Zero;
-						descriptor.DisplayName = (string)NativeBackendRouter.GetDriver(inputDevice);
-						descriptor.HardwareName = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.GetSysAttribute(inputDevice, "name"));
+						descriptor.DisplayName = (string)NativeBackendRouter.udev_device_get_syspath(inputDevice);
+						descriptor.HardwareName = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "name"));
 						try {
-							descriptor.VendorId = System.Convert.ToInt32((string)NativeBackendRouter.GetSysAttribute(inputDevice, "id/vendor"), 16);
+							descriptor.VendorId = System.Convert.ToInt32((string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/vendor"), 16);
 						} catch {
 						}
 						try {
-							descriptor.ProductId = System.Convert.ToInt32((string)NativeBackendRouter.GetSysAttribute(inputDevice, "id/product"), 16);
+							descriptor.ProductId = System.Convert.ToInt32((string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/product"), 16);
 						} catch {
 						}
 						if (!JoystickQuirks.IsIgnored((ushort)descriptor.VendorId, (ushort)descriptor.ProductId)) {
 							descriptors.Add(descriptor);
-							descriptor.ProductName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "id/bustype");
-							descriptor.SerialNumber = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "id/version");
+							descriptor.ProductName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/bustype");
+							descriptor.SerialNumber = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/version");
 							if (descriptor.IsEnabled) {
-								descriptor.ManufacturerName = (string)NativeBackendRouter.GetSysAttribute(bluetoothLink, "address");
+								descriptor.ManufacturerName = (string)NativeBackendRouter.udev_device_get_sysattr_value(bluetoothLink, "address");
 								descriptor.HardwareIdentifier = descriptor.HardwareName;
 							} else {
 								nint usbDevice = NativeBackendRouter.FindDevice(device, "usb", "usb_device");
 								if (usbDevice != System.IntPtr.Zero) {
-									descriptor.InstanceName = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.GetSysAttribute(usbDevice, "manufacturer"));
-									descriptor.HardwareIdentifier = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.GetSysAttribute(usbDevice, "product"));
-									descriptor.UniqueKey = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.GetSysAttribute(usbDevice, "serial"));
+									descriptor.InstanceName = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "manufacturer"));
+									descriptor.HardwareIdentifier = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "product"));
+									descriptor.UniqueKey = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "serial"));
 								} else {
 									descriptor.HardwareIdentifier = descriptor.HardwareName;
 								}
 							}
-							descriptor.Labels.KeyName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/key");
-							descriptor.Labels.ButtonName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/led");
-							descriptor.Labels.AxisName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/msc");
-							descriptor.Labels.NegativeName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/rel");
-							descriptor.Labels.PositiveName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/snd");
-							descriptor.Labels.HalfAxisName = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/sw");
-							descriptor.Labels.Caption = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/ff");
-							descriptor.Labels.Tooltip = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/abs");
-							descriptor.Labels.Hint = (string)NativeBackendRouter.GetSysAttribute(inputDevice, "capabilities/ev");
-							descriptor.Alias = (string)NativeBackendRouter.GetDriver(device);
-							descriptor.Tag = (string)NativeBackendRouter.GetDevNode(device);
-							descriptor.Identifier = (string)NativeBackendRouter.GetDevNode(device);
-							descriptor.Suffix = (string)NativeBackendRouter.GetDevPath(device);
-							descriptor.Category = (string)NativeBackendRouter.GetSysPath(device);
-							descriptor.Description = (string)NativeBackendRouter.GetSysName(device);
-							descriptor.IsHidden = NativeBackendRouter.GetDeviceMajor(device) == 1;
+							descriptor.Labels.KeyName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/key");
+							descriptor.Labels.ButtonName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/led");
+							descriptor.Labels.AxisName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/msc");
+							descriptor.Labels.NegativeName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/rel");
+							descriptor.Labels.PositiveName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/snd");
+							descriptor.Labels.HalfAxisName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/sw");
+							descriptor.Labels.Caption = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/ff");
+							descriptor.Labels.Tooltip = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/abs");
+							descriptor.Labels.Hint = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/ev");
+							descriptor.Alias = (string)NativeBackendRouter.udev_device_get_syspath(device);
+							descriptor.Tag = (string)NativeBackendRouter.udev_device_get_devnode(device);
+							descriptor.Identifier = (string)NativeBackendRouter.udev_device_get_devnode(device);
+							descriptor.Suffix = (string)NativeBackendRouter.udev_device_get_sysname(device);
+							descriptor.Category = (string)NativeBackendRouter.udev_device_get_sysnum(device);
+							descriptor.Description = (string)NativeBackendRouter.udev_device_get_devtype(device);
+							descriptor.IsHidden = NativeBackendRouter.udev_device_get_is_initialized(device) == 1;
 							descriptor.InitializeIdentity();
 						}
 					}
-					NativeBackendRouter.FreeResources(device);
+					NativeBackendRouter.udev_device_unref(device);
 				}
-				entry = NativeBackendRouter.GetUserData(entry);
+				entry = NativeBackendRouter.udev_list_entry_get_next(entry);
 			}
 		} catch {
 		} finally {
 			if (enumerator != System.IntPtr.Zero) {
-				NativeBackendRouter.DisposeHandle(enumerator);
+				NativeBackendRouter.udev_enumerate_unref(enumerator);
 			}
 		}
 		UpdateDevices(descriptors);
@@ -225,14 +225,14 @@ internal class DeviceMonitor : System.IDisposable {
 			return true;
 		}
 		for (int index = 0; index < 32; index++) {
-			string jsDevice = (string)NativeBackendRouter.GetSysAttribute(deviceHandle, "js" + index + "/dev");
+			string jsDevice = (string)NativeBackendRouter.udev_device_get_sysattr_value(deviceHandle, "js" + index + "/dev");
 			if (!string.IsNullOrEmpty(jsDevice)) {
 				return true;
 			}
 		}
 		try {
-			ushort vendorId = (ushort)System.Convert.ToInt32((string)NativeBackendRouter.GetSysAttribute(deviceHandle, "id/vendor"), 16);
-			ushort productId = (ushort)System.Convert.ToInt32((string)NativeBackendRouter.GetSysAttribute(deviceHandle, "id/product"), 16);
+			ushort vendorId = (ushort)System.Convert.ToInt32((string)NativeBackendRouter.udev_device_get_sysattr_value(deviceHandle, "id/vendor"), 16);
+			ushort productId = (ushort)System.Convert.ToInt32((string)NativeBackendRouter.udev_device_get_sysattr_value(deviceHandle, "id/product"), 16);
 			if (SupportedDevice.IsSupportedDevice(vendorId, productId)) {
 				return true;
 			}
@@ -242,7 +242,7 @@ internal class DeviceMonitor : System.IDisposable {
 		return false;
 	}
 	private static bool HasJoystickProperty(nint deviceHandle) {
-		string value = (string)NativeBackendRouter.GetAttributeValue(deviceHandle, JoystickPropertyName);
+		string value = (string)NativeBackendRouter.udev_device_get_property_value(deviceHandle, JoystickPropertyName);
 		if (string.IsNullOrEmpty(value)) {
 			return false;
 		}
@@ -269,14 +269,14 @@ internal class DeviceMonitor : System.IDisposable {
 				if (!EvdevInterop.FdIsSet(fd, readSet)) {
 					break;
 				}
-				device = NativeBackendRouter.GetWatchHandleFor(monitor);
+				device = NativeBackendRouter.udev_monitor_receive_device(monitor);
 				if (device == System.IntPtr.Zero) {
 					break;
 				}
-				_ = (string)NativeBackendRouter.GetTagValue(device);
-				eventKey = new DeviceEventKey((string)NativeBackendRouter.GetDevNode(device), (string)NativeBackendRouter.GetSubsystem(device), (string)NativeBackendRouter.GetSysName(device), (string)NativeBackendRouter.GetTagValue(device));
+				_ = (string)NativeBackendRouter.udev_device_get_action(device);
+				eventKey = new DeviceEventKey((string)NativeBackendRouter.udev_device_get_devnode(device), (string)NativeBackendRouter.udev_device_get_subsystem(device), (string)NativeBackendRouter.udev_device_get_devtype(device), (string)NativeBackendRouter.udev_device_get_action(device));
 				pendingEvents.Enqueue(eventKey);
-				NativeBackendRouter.FreeResources(device);
+				NativeBackendRouter.udev_device_unref(device);
 			}
 		} finally {
 			System.Threading.Monitor.Exit(pendingEvents);
@@ -315,12 +315,12 @@ internal class DeviceMonitor : System.IDisposable {
 		}
 		RequestShutdown(true);
 		if (monitorHandle != System.IntPtr.Zero) {
-			NativeBackendRouter.ResetHandle(monitorHandle);
+			NativeBackendRouter.udev_monitor_unref(monitorHandle);
 		}
 		if (readSet != null) readSet.Dispose();
 		if (selectTimeout != null) selectTimeout.Dispose();
 		if (contextHandle != System.IntPtr.Zero) {
-			NativeBackendRouter.ReleaseHandle(contextHandle);
+			NativeBackendRouter.udev_unref(contextHandle);
 		}
 		disposed = true;
 	}

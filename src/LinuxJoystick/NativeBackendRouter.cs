@@ -11,27 +11,27 @@ internal static class NativeBackendRouter {
         libUdevType = BackendKind.Unresolved;
 
         try {
-            IntPtr udev_new1 = PrimaryNativeBinding.OpenHandle();
-            if (udev_new1 != IntPtr.Zero) {
-                PrimaryNativeBinding.ReleaseHandle(udev_new1);
+            IntPtr udev = PrimaryNativeBinding.udev_new();
+            if (udev != IntPtr.Zero) {
+                PrimaryNativeBinding.udev_unref(udev);
             }
             libUdevType = BackendKind.Primary;
             return;
         } catch { }
 
         try {
-            IntPtr udev_new = SecondaryNativeBinding.OpenHandle();
-            if (udev_new != IntPtr.Zero) {
-                SecondaryNativeBinding.ReleaseHandle(udev_new);
+            IntPtr udev = SecondaryNativeBinding.udev_new();
+            if (udev != IntPtr.Zero) {
+                SecondaryNativeBinding.udev_unref(udev);
             }
             libUdevType = BackendKind.Secondary;
             return;
         } catch { }
 
         try {
-            IntPtr udev_new0 = TertiaryNativeBinding.OpenHandle();
-            if (udev_new0 != IntPtr.Zero) {
-                TertiaryNativeBinding.ReleaseHandle(udev_new0);
+            IntPtr udev = TertiaryNativeBinding.udev_new();
+            if (udev != IntPtr.Zero) {
+                TertiaryNativeBinding.udev_unref(udev);
             }
             libUdevType = BackendKind.Tertiary;
             return;
@@ -55,28 +55,28 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
-    public static void ReleaseHandle(IntPtr handle) {
+    public static void udev_unref(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                PrimaryNativeBinding.ReleaseHandle(handle);
+                PrimaryNativeBinding.udev_unref(handle);
                 return;
             case BackendKind.Secondary:
-                SecondaryNativeBinding.ReleaseHandle(handle);
+                SecondaryNativeBinding.udev_unref(handle);
                 return;
             case BackendKind.Tertiary:
-                TertiaryNativeBinding.ReleaseHandle(handle);
+                TertiaryNativeBinding.udev_unref(handle);
                 return;
         }
     }
 
-    public static IntPtr OpenHandle() {
+    public static IntPtr udev_new() {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.OpenHandle();
+                return PrimaryNativeBinding.udev_new();
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.OpenHandle();
+                return SecondaryNativeBinding.udev_new();
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.OpenHandle();
+                return TertiaryNativeBinding.udev_new();
         }
         return IntPtr.Zero;
     }
@@ -181,16 +181,16 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
-    public static void DisposeHandle(IntPtr handle) {
+    public static void udev_enumerate_unref(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                PrimaryNativeBinding.DisposeHandle(handle);
+                PrimaryNativeBinding.udev_enumerate_unref(handle);
                 return;
             case BackendKind.Secondary:
-                SecondaryNativeBinding.DisposeHandle(handle);
+                SecondaryNativeBinding.udev_enumerate_unref(handle);
                 return;
             case BackendKind.Tertiary:
-                TertiaryNativeBinding.DisposeHandle(handle);
+                TertiaryNativeBinding.udev_enumerate_unref(handle);
                 return;
         }
     }
@@ -207,26 +207,26 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
-    public static IntPtr GetChildHandle(IntPtr handle) {
+    public static IntPtr udev_enumerate_new(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetChildHandle(handle);
+                return PrimaryNativeBinding.udev_enumerate_new(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetChildHandle(handle);
+                return SecondaryNativeBinding.udev_enumerate_new(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetChildHandle(handle);
+                return TertiaryNativeBinding.udev_enumerate_new(handle);
         }
         return IntPtr.Zero;
     }
 
-    public static int QueryAttributeCode(IntPtr handle, string name) {
+    public static int udev_enumerate_add_match_subsystem(IntPtr handle, string name) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.QueryAttributeCode(handle, name);
+                return PrimaryNativeBinding.udev_enumerate_add_match_subsystem(handle, name);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.QueryAttributeCode(handle, name);
+                return SecondaryNativeBinding.udev_enumerate_add_match_subsystem(handle, name);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.QueryAttributeCode(handle, name);
+                return TertiaryNativeBinding.udev_enumerate_add_match_subsystem(handle, name);
         }
         return -1;
     }
@@ -315,14 +315,14 @@ internal static class NativeBackendRouter {
         return -1;
     }
 
-    public static int SetTag(IntPtr handle, string name) {
+    public static int udev_enumerate_add_match_sysname(IntPtr handle, string name) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.SetTag(handle, name);
+                return PrimaryNativeBinding.udev_enumerate_add_match_sysname(handle, name);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.SetTag(handle, name);
+                return SecondaryNativeBinding.udev_enumerate_add_match_sysname(handle, name);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.SetTag(handle, name);
+                return TertiaryNativeBinding.udev_enumerate_add_match_sysname(handle, name);
         }
         return -1;
     }
@@ -339,14 +339,14 @@ internal static class NativeBackendRouter {
         return -1;
     }
 
-    public static int GetPriority(IntPtr handle) {
+    public static int udev_enumerate_scan_devices(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetPriority(handle);
+                return PrimaryNativeBinding.udev_enumerate_scan_devices(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetPriority(handle);
+                return SecondaryNativeBinding.udev_enumerate_scan_devices(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetPriority(handle);
+                return TertiaryNativeBinding.udev_enumerate_scan_devices(handle);
         }
         return -1;
     }
@@ -387,16 +387,16 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
-    public static void FreeResources(IntPtr handle) {
+    public static void udev_device_unref(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                PrimaryNativeBinding.FreeResources(handle);
+                PrimaryNativeBinding.udev_device_unref(handle);
                 return;
             case BackendKind.Secondary:
-                SecondaryNativeBinding.FreeResources(handle);
+                SecondaryNativeBinding.udev_device_unref(handle);
                 return;
             case BackendKind.Tertiary:
-                TertiaryNativeBinding.FreeResources(handle);
+                TertiaryNativeBinding.udev_device_unref(handle);
                 return;
         }
     }
@@ -413,14 +413,14 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
-    public static IntPtr OpenMonitor(IntPtr handle, string name) {
+    public static IntPtr udev_device_new_from_syspath(IntPtr handle, string name) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.OpenMonitor(handle, name);
+                return PrimaryNativeBinding.udev_device_new_from_syspath(handle, name);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.OpenMonitor(handle, name);
+                return SecondaryNativeBinding.udev_device_new_from_syspath(handle, name);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.OpenMonitor(handle, name);
+                return TertiaryNativeBinding.udev_device_new_from_syspath(handle, name);
         }
         return IntPtr.Zero;
     }
@@ -473,23 +473,23 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
-    public static IntPtr GetNextDevice(IntPtr handle) {
+    public static IntPtr udev_device_get_parent(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetNextDevice(handle);
+                return PrimaryNativeBinding.udev_device_get_parent(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetNextDevice(handle);
+                return SecondaryNativeBinding.udev_device_get_parent(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetNextDevice(handle);
+                return TertiaryNativeBinding.udev_device_get_parent(handle);
         }
         return IntPtr.Zero;
     }
 
-    public static IntPtr FindDevice(IntPtr handle, string subsystem, string name) {
-        return FindDeviceCore(handle, subsystem, name);
+    public static IntPtr FindDevice(IntPtr handle, string subsystem, string devtype) {
+        return FindDeviceCore(handle, subsystem, devtype);
     }
 
-    private static IntPtr FindDeviceCore(IntPtr handle, string subsystem, string name) {
+    private static IntPtr FindDeviceCore(IntPtr handle, string subsystem, string devtype) {
         if (handle == IntPtr.Zero) {
             return IntPtr.Zero;
         }
@@ -498,20 +498,20 @@ internal static class NativeBackendRouter {
         }
         try {
             IntPtr current = handle;
-            while ((current = GetNextDevice(current)) != IntPtr.Zero) {
+            while ((current = udev_device_get_parent(current)) != IntPtr.Zero) {
                 try {
-                    string currentSubsystem = (string)GetSubsystem(current);
+                    string currentSubsystem = (string)udev_device_get_subsystem(current);
                     if (string.IsNullOrEmpty(currentSubsystem)) {
                         continue;
                     }
                     if (!subsystem.Equals(currentSubsystem, StringComparison.OrdinalIgnoreCase)) {
                         continue;
                     }
-                    if (string.IsNullOrEmpty(name)) {
+                    if (string.IsNullOrEmpty(devtype)) {
                         return current;
                     }
-                    string currentName = (string)GetSysName(current);
-                    if (name.Equals(currentName, StringComparison.OrdinalIgnoreCase)) {
+                    string currentDevtype = (string)udev_device_get_devtype(current);
+                    if (devtype.Equals(currentDevtype, StringComparison.OrdinalIgnoreCase)) {
                         return current;
                     }
                 } catch { }
@@ -532,86 +532,86 @@ internal static class NativeBackendRouter {
         return default(NativeUtf8String);
     }
 
-    public static NativeUtf8String GetSubsystem(IntPtr handle) {
+    public static NativeUtf8String udev_device_get_subsystem(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetSubsystem(handle);
+                return PrimaryNativeBinding.udev_device_get_subsystem(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetSubsystem(handle);
+                return SecondaryNativeBinding.udev_device_get_subsystem(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetSubsystem(handle);
+                return TertiaryNativeBinding.udev_device_get_subsystem(handle);
         }
         return default(NativeUtf8String);
     }
 
-    public static NativeUtf8String GetSysName(IntPtr handle) {
+    public static NativeUtf8String udev_device_get_devtype(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetSysName(handle);
+                return PrimaryNativeBinding.udev_device_get_devtype(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetSysName(handle);
+                return SecondaryNativeBinding.udev_device_get_devtype(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetSysName(handle);
+                return TertiaryNativeBinding.udev_device_get_devtype(handle);
         }
         return default(NativeUtf8String);
     }
 
-    public static NativeUtf8String GetDriver(IntPtr handle) {
+    public static NativeUtf8String udev_device_get_syspath(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetDriver(handle);
+                return PrimaryNativeBinding.udev_device_get_syspath(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetDriver(handle);
+                return SecondaryNativeBinding.udev_device_get_syspath(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetDriver(handle);
+                return TertiaryNativeBinding.udev_device_get_syspath(handle);
         }
         return default(NativeUtf8String);
     }
 
-    public static NativeUtf8String GetDevPath(IntPtr handle) {
+    public static NativeUtf8String udev_device_get_sysname(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetDevPath(handle);
+                return PrimaryNativeBinding.udev_device_get_sysname(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetDevPath(handle);
+                return SecondaryNativeBinding.udev_device_get_sysname(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetDevPath(handle);
+                return TertiaryNativeBinding.udev_device_get_sysname(handle);
         }
         return default(NativeUtf8String);
     }
 
-    public static NativeUtf8String GetSysPath(IntPtr handle) {
+    public static NativeUtf8String udev_device_get_sysnum(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetSysPath(handle);
+                return PrimaryNativeBinding.udev_device_get_sysnum(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetSysPath(handle);
+                return SecondaryNativeBinding.udev_device_get_sysnum(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetSysPath(handle);
+                return TertiaryNativeBinding.udev_device_get_sysnum(handle);
         }
         return default(NativeUtf8String);
     }
 
-    public static NativeUtf8String GetDevNode(IntPtr handle) {
+    public static NativeUtf8String udev_device_get_devnode(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetDevNode(handle);
+                return PrimaryNativeBinding.udev_device_get_devnode(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetDevNode(handle);
+                return SecondaryNativeBinding.udev_device_get_devnode(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetDevNode(handle);
+                return TertiaryNativeBinding.udev_device_get_devnode(handle);
         }
         return default(NativeUtf8String);
     }
 
-    public static int GetDeviceMajor(IntPtr handle) {
+    public static int udev_device_get_is_initialized(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetDeviceMajor(handle);
+                return PrimaryNativeBinding.udev_device_get_is_initialized(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetDeviceMajor(handle);
+                return SecondaryNativeBinding.udev_device_get_is_initialized(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetDeviceMajor(handle);
+                return TertiaryNativeBinding.udev_device_get_is_initialized(handle);
         }
         return -1;
     }
@@ -652,14 +652,14 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
-    public static NativeUtf8String GetAttributeValue(IntPtr handle, string name) {
+    public static NativeUtf8String udev_device_get_property_value(IntPtr handle, string name) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetAttributeValue(handle, name);
+                return PrimaryNativeBinding.udev_device_get_property_value(handle, name);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetAttributeValue(handle, name);
+                return SecondaryNativeBinding.udev_device_get_property_value(handle, name);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetAttributeValue(handle, name);
+                return TertiaryNativeBinding.udev_device_get_property_value(handle, name);
         }
         return default(NativeUtf8String);
     }
@@ -688,26 +688,26 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
-    public static NativeUtf8String GetTagValue(IntPtr handle) {
+    public static NativeUtf8String udev_device_get_action(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetTagValue(handle);
+                return PrimaryNativeBinding.udev_device_get_action(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetTagValue(handle);
+                return SecondaryNativeBinding.udev_device_get_action(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetTagValue(handle);
+                return TertiaryNativeBinding.udev_device_get_action(handle);
         }
         return default(NativeUtf8String);
     }
 
-    public static NativeUtf8String GetSysAttribute(IntPtr handle, string name) {
+    public static NativeUtf8String udev_device_get_sysattr_value(IntPtr handle, string name) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetSysAttribute(handle, name);
+                return PrimaryNativeBinding.udev_device_get_sysattr_value(handle, name);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetSysAttribute(handle, name);
+                return SecondaryNativeBinding.udev_device_get_sysattr_value(handle, name);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetSysAttribute(handle, name);
+                return TertiaryNativeBinding.udev_device_get_sysattr_value(handle, name);
         }
         return default(NativeUtf8String);
     }
@@ -760,14 +760,14 @@ internal static class NativeBackendRouter {
         return -1;
     }
 
-    public static IntPtr GetUserData(IntPtr handle) {
+    public static IntPtr udev_list_entry_get_next(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetUserData(handle);
+                return PrimaryNativeBinding.udev_list_entry_get_next(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetUserData(handle);
+                return SecondaryNativeBinding.udev_list_entry_get_next(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetUserData(handle);
+                return TertiaryNativeBinding.udev_list_entry_get_next(handle);
         }
         return IntPtr.Zero;
     }
@@ -784,14 +784,14 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
-    public static NativeUtf8String GetDeviceNodeName(IntPtr handle) {
+    public static NativeUtf8String udev_list_entry_get_name(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetDeviceNodeName(handle);
+                return PrimaryNativeBinding.udev_list_entry_get_name(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetDeviceNodeName(handle);
+                return SecondaryNativeBinding.udev_list_entry_get_name(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetDeviceNodeName(handle);
+                return TertiaryNativeBinding.udev_list_entry_get_name(handle);
         }
         return default(NativeUtf8String);
     }
@@ -820,16 +820,16 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
-    public static void ResetHandle(IntPtr handle) {
+    public static void udev_monitor_unref(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                PrimaryNativeBinding.ResetHandle(handle);
+                PrimaryNativeBinding.udev_monitor_unref(handle);
                 return;
             case BackendKind.Secondary:
-                SecondaryNativeBinding.ResetHandle(handle);
+                SecondaryNativeBinding.udev_monitor_unref(handle);
                 return;
             case BackendKind.Tertiary:
-                TertiaryNativeBinding.ResetHandle(handle);
+                TertiaryNativeBinding.udev_monitor_unref(handle);
                 return;
         }
     }
@@ -846,14 +846,14 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
-    public static IntPtr OpenFileByName(IntPtr handle, string name) {
+    public static IntPtr udev_monitor_new_from_netlink(IntPtr handle, string name) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.OpenFileByName(handle, name);
+                return PrimaryNativeBinding.udev_monitor_new_from_netlink(handle, name);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.OpenFileByName(handle, name);
+                return SecondaryNativeBinding.udev_monitor_new_from_netlink(handle, name);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.OpenFileByName(handle, name);
+                return TertiaryNativeBinding.udev_monitor_new_from_netlink(handle, name);
         }
         return IntPtr.Zero;
     }
@@ -870,14 +870,14 @@ internal static class NativeBackendRouter {
         return IntPtr.Zero;
     }
 
-    public static int GetFileDescriptor(IntPtr handle) {
+    public static int udev_monitor_enable_receiving(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetFileDescriptor(handle);
+                return PrimaryNativeBinding.udev_monitor_enable_receiving(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetFileDescriptor(handle);
+                return SecondaryNativeBinding.udev_monitor_enable_receiving(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetFileDescriptor(handle);
+                return TertiaryNativeBinding.udev_monitor_enable_receiving(handle);
         }
         return -1;
     }
@@ -894,38 +894,38 @@ internal static class NativeBackendRouter {
         return -1;
     }
 
-    public static int GetWatchFlags(IntPtr handle) {
+    public static int udev_monitor_get_fd(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetWatchFlags(handle);
+                return PrimaryNativeBinding.udev_monitor_get_fd(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetWatchFlags(handle);
+                return SecondaryNativeBinding.udev_monitor_get_fd(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetWatchFlags(handle);
+                return TertiaryNativeBinding.udev_monitor_get_fd(handle);
         }
         return -1;
     }
 
-    public static IntPtr GetWatchHandleFor(IntPtr handle) {
+    public static IntPtr udev_monitor_receive_device(IntPtr handle) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.GetWatchHandleFor(handle);
+                return PrimaryNativeBinding.udev_monitor_receive_device(handle);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.GetWatchHandleFor(handle);
+                return SecondaryNativeBinding.udev_monitor_receive_device(handle);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.GetWatchHandleFor(handle);
+                return TertiaryNativeBinding.udev_monitor_receive_device(handle);
         }
         return IntPtr.Zero;
     }
 
-    public static int AddFilterMatch(IntPtr handle, string subsystem, string value) {
+    public static int udev_monitor_filter_add_match_subsystem_devtype(IntPtr handle, string subsystem, string value) {
         switch (libUdevType) {
             case BackendKind.Primary:
-                return PrimaryNativeBinding.AddFilterMatch(handle, subsystem, value);
+                return PrimaryNativeBinding.udev_monitor_filter_add_match_subsystem_devtype(handle, subsystem, value);
             case BackendKind.Secondary:
-                return SecondaryNativeBinding.AddFilterMatch(handle, subsystem, value);
+                return SecondaryNativeBinding.udev_monitor_filter_add_match_subsystem_devtype(handle, subsystem, value);
             case BackendKind.Tertiary:
-                return TertiaryNativeBinding.AddFilterMatch(handle, subsystem, value);
+                return TertiaryNativeBinding.udev_monitor_filter_add_match_subsystem_devtype(handle, subsystem, value);
         }
         return -1;
     }

@@ -9,9 +9,9 @@ internal static class PrimaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_ref")]
     public static extern IntPtr AcquireHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_unref")]
-    public static extern void ReleaseHandle(IntPtr handle);
+    public static extern void udev_unref(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_new")]
-    public static extern IntPtr OpenHandle();
+    public static extern IntPtr udev_new();
     [DllImport(Library, EntryPoint = "udev_get_log_priority")]
     public static extern int QueryStatus(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_set_log_priority")]
@@ -29,13 +29,13 @@ internal static class PrimaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_enumerate_ref")]
     public static extern IntPtr GetEnumeratorHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_unref")]
-    public static extern void DisposeHandle(IntPtr handle);
+    public static extern void udev_enumerate_unref(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_ref")]
     public static extern IntPtr GetDeviceHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_new")]
-    public static extern IntPtr GetChildHandle(IntPtr handle);
+    public static extern IntPtr udev_enumerate_new(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_add_match_subsystem")]
-    public static extern int QueryAttributeCode(IntPtr handle, string name);
+    public static extern int udev_enumerate_add_match_subsystem(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_enumerate_add_nomatch_subsystem")]
     public static extern int ClearAttribute(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_device_set_sysattr_value")]
@@ -51,11 +51,11 @@ internal static class PrimaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_device_get_devnum")]
     public static extern int GetDeviceNumber(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_add_match_sysname")]
-    public static extern int SetTag(IntPtr handle, string name);
+    public static extern int udev_enumerate_add_match_sysname(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_enumerate_add_match_tag")]
     public static extern int AddTag(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_enumerate_scan_devices")]
-    public static extern int GetPriority(IntPtr handle);
+    public static extern int udev_enumerate_scan_devices(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_seqnum")]
     public static extern int GetSeqNumber(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devlinks_list_entry")]
@@ -63,11 +63,11 @@ internal static class PrimaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_device_get_sysattr_list_entry")]
     public static extern IntPtr GetSysHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_unref")]
-    public static extern void FreeResources(IntPtr handle);
+    public static extern void udev_device_unref(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_new_from_environment")]
     public static extern IntPtr GetDevHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_new_from_syspath")]
-    public static extern IntPtr OpenMonitor(IntPtr handle, string name);
+    public static extern IntPtr udev_device_new_from_syspath(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_device_new_from_devnum")]
     public static extern IntPtr CreateMonitorFilter(IntPtr handle, char mode, IntPtr data);
     [DllImport(Library, EntryPoint = "udev_device_new_from_subsystem_sysname")]
@@ -77,23 +77,23 @@ internal static class PrimaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_enumerate_get_list_entry")]
     public static extern IntPtr udev_enumerate_get_list_entry(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_parent")]
-    public static extern IntPtr GetNextDevice(IntPtr handle);
+    public static extern IntPtr udev_device_get_parent(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devpath")]
     public static extern NativeUtf8String GetDeviceName(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_subsystem")]
-    public static extern NativeUtf8String GetSubsystem(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_subsystem(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devtype")]
-    public static extern NativeUtf8String GetSysName(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_devtype(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_syspath")]
-    public static extern NativeUtf8String GetDriver(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_syspath(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_sysname")]
-    public static extern NativeUtf8String GetDevPath(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_sysname(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_sysnum")]
-    public static extern NativeUtf8String GetSysPath(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_sysnum(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devnode")]
-    public static extern NativeUtf8String GetDevNode(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_devnode(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_is_initialized")]
-    public static extern int GetDeviceMajor(IntPtr handle);
+    public static extern int udev_device_get_is_initialized(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_current_tags_list_entry")]
     public static extern IntPtr GetDeviceParent(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_hwdb_new")]
@@ -101,15 +101,15 @@ internal static class PrimaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_queue_get_udev")]
     public static extern IntPtr GetSysParent(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_property_value")]
-    public static extern NativeUtf8String GetAttributeValue(IntPtr handle, string name);
+    public static extern NativeUtf8String udev_device_get_property_value(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_list_entry_get_value")]
     public static extern NativeUtf8String GetPropertyValue(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_properties_list_entry")]
     public static extern IntPtr GetDeviceList(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_action")]
-    public static extern NativeUtf8String GetTagValue(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_action(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_sysattr_value")]
-    public static extern NativeUtf8String GetSysAttribute(IntPtr handle, string name);
+    public static extern NativeUtf8String udev_device_get_sysattr_value(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_device_get_tags_list_entry")]
     public static extern IntPtr GetDeviceFromSys(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_ref")]
@@ -119,33 +119,33 @@ internal static class PrimaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_queue_get_udev_is_active")]
     public static extern int GetNumericId(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_list_entry_get_next")]
-    public static extern IntPtr GetUserData(IntPtr handle);
+    public static extern IntPtr udev_list_entry_get_next(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_new_from_device_id")]
     public static extern IntPtr OpenDeviceByName(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_list_entry_get_name")]
-    public static extern NativeUtf8String GetDeviceNodeName(IntPtr handle);
+    public static extern NativeUtf8String udev_list_entry_get_name(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_driver")]
     public static extern NativeUtf8String GetSeatValue(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_queue_new")]
     public static extern IntPtr GetSeatHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_unref")]
-    public static extern void ResetHandle(IntPtr handle);
+    public static extern void udev_monitor_unref(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_get_userdata")]
     public static extern IntPtr GetFileHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_new_from_netlink")]
-    public static extern IntPtr OpenFileByName(IntPtr handle, string name);
+    public static extern IntPtr udev_monitor_new_from_netlink(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_list_entry_get_by_name")]
     public static extern IntPtr CreateWatch(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_monitor_enable_receiving")]
-    public static extern int GetFileDescriptor(IntPtr handle);
+    public static extern int udev_monitor_enable_receiving(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_set_receive_buffer_size")]
     public static extern int SetWatchFlags(IntPtr handle, int flags);
     [DllImport(Library, EntryPoint = "udev_monitor_get_fd")]
-    public static extern int GetWatchFlags(IntPtr handle);
+    public static extern int udev_monitor_get_fd(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_receive_device")]
-    public static extern IntPtr GetWatchHandleFor(IntPtr handle);
+    public static extern IntPtr udev_monitor_receive_device(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_filter_add_match_subsystem_devtype")]
-    public static extern int AddFilterMatch(IntPtr handle, string subsystem, string value);
+    public static extern int udev_monitor_filter_add_match_subsystem_devtype(IntPtr handle, string subsystem, string value);
     [DllImport(Library, EntryPoint = "udev_monitor_filter_add_match_tag")]
     public static extern int RemoveFilterMatch(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_monitor_filter_update")]
@@ -184,9 +184,9 @@ internal static class SecondaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_ref")]
     public static extern IntPtr AcquireHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_unref")]
-    public static extern void ReleaseHandle(IntPtr handle);
+    public static extern void udev_unref(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_new")]
-    public static extern IntPtr OpenHandle();
+    public static extern IntPtr udev_new();
     [DllImport(Library, EntryPoint = "udev_get_log_priority")]
     public static extern int QueryStatus(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_set_log_priority")]
@@ -204,13 +204,13 @@ internal static class SecondaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_enumerate_ref")]
     public static extern IntPtr GetEnumeratorHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_unref")]
-    public static extern void DisposeHandle(IntPtr handle);
+    public static extern void udev_enumerate_unref(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_ref")]
     public static extern IntPtr GetDeviceHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_new")]
-    public static extern IntPtr GetChildHandle(IntPtr handle);
+    public static extern IntPtr udev_enumerate_new(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_add_match_subsystem")]
-    public static extern int QueryAttributeCode(IntPtr handle, string name);
+    public static extern int udev_enumerate_add_match_subsystem(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_enumerate_add_nomatch_subsystem")]
     public static extern int ClearAttribute(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_device_set_sysattr_value")]
@@ -226,11 +226,11 @@ internal static class SecondaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_device_get_devnum")]
     public static extern int GetDeviceNumber(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_add_match_sysname")]
-    public static extern int SetTag(IntPtr handle, string name);
+    public static extern int udev_enumerate_add_match_sysname(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_enumerate_add_match_tag")]
     public static extern int AddTag(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_enumerate_scan_devices")]
-    public static extern int GetPriority(IntPtr handle);
+    public static extern int udev_enumerate_scan_devices(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_seqnum")]
     public static extern int GetSeqNumber(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devlinks_list_entry")]
@@ -238,11 +238,11 @@ internal static class SecondaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_device_get_sysattr_list_entry")]
     public static extern IntPtr GetSysHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_unref")]
-    public static extern void FreeResources(IntPtr handle);
+    public static extern void udev_device_unref(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_new_from_environment")]
     public static extern IntPtr GetDevHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_new_from_syspath")]
-    public static extern IntPtr OpenMonitor(IntPtr handle, string name);
+    public static extern IntPtr udev_device_new_from_syspath(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_device_new_from_devnum")]
     public static extern IntPtr CreateMonitorFilter(IntPtr handle, char mode, IntPtr data);
     [DllImport(Library, EntryPoint = "udev_device_new_from_subsystem_sysname")]
@@ -252,23 +252,23 @@ internal static class SecondaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_enumerate_get_list_entry")]
     public static extern IntPtr udev_enumerate_get_list_entry(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_parent")]
-    public static extern IntPtr GetNextDevice(IntPtr handle);
+    public static extern IntPtr udev_device_get_parent(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devpath")]
     public static extern NativeUtf8String GetDeviceName(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_subsystem")]
-    public static extern NativeUtf8String GetSubsystem(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_subsystem(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devtype")]
-    public static extern NativeUtf8String GetSysName(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_devtype(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_syspath")]
-    public static extern NativeUtf8String GetDriver(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_syspath(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_sysname")]
-    public static extern NativeUtf8String GetDevPath(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_sysname(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_sysnum")]
-    public static extern NativeUtf8String GetSysPath(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_sysnum(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devnode")]
-    public static extern NativeUtf8String GetDevNode(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_devnode(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_is_initialized")]
-    public static extern int GetDeviceMajor(IntPtr handle);
+    public static extern int udev_device_get_is_initialized(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_current_tags_list_entry")]
     public static extern IntPtr GetDeviceParent(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_hwdb_new")]
@@ -276,15 +276,15 @@ internal static class SecondaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_queue_get_udev")]
     public static extern IntPtr GetSysParent(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_property_value")]
-    public static extern NativeUtf8String GetAttributeValue(IntPtr handle, string name);
+    public static extern NativeUtf8String udev_device_get_property_value(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_list_entry_get_value")]
     public static extern NativeUtf8String GetPropertyValue(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_properties_list_entry")]
     public static extern IntPtr GetDeviceList(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_action")]
-    public static extern NativeUtf8String GetTagValue(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_action(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_sysattr_value")]
-    public static extern NativeUtf8String GetSysAttribute(IntPtr handle, string name);
+    public static extern NativeUtf8String udev_device_get_sysattr_value(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_device_get_tags_list_entry")]
     public static extern IntPtr GetDeviceFromSys(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_ref")]
@@ -294,33 +294,33 @@ internal static class SecondaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_queue_get_udev_is_active")]
     public static extern int GetNumericId(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_list_entry_get_next")]
-    public static extern IntPtr GetUserData(IntPtr handle);
+    public static extern IntPtr udev_list_entry_get_next(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_new_from_device_id")]
     public static extern IntPtr OpenDeviceByName(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_list_entry_get_name")]
-    public static extern NativeUtf8String GetDeviceNodeName(IntPtr handle);
+    public static extern NativeUtf8String udev_list_entry_get_name(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_driver")]
     public static extern NativeUtf8String GetSeatValue(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_queue_new")]
     public static extern IntPtr GetSeatHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_unref")]
-    public static extern void ResetHandle(IntPtr handle);
+    public static extern void udev_monitor_unref(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_get_userdata")]
     public static extern IntPtr GetFileHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_new_from_netlink")]
-    public static extern IntPtr OpenFileByName(IntPtr handle, string name);
+    public static extern IntPtr udev_monitor_new_from_netlink(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_list_entry_get_by_name")]
     public static extern IntPtr CreateWatch(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_monitor_enable_receiving")]
-    public static extern int GetFileDescriptor(IntPtr handle);
+    public static extern int udev_monitor_enable_receiving(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_set_receive_buffer_size")]
     public static extern int SetWatchFlags(IntPtr handle, int flags);
     [DllImport(Library, EntryPoint = "udev_monitor_get_fd")]
-    public static extern int GetWatchFlags(IntPtr handle);
+    public static extern int udev_monitor_get_fd(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_receive_device")]
-    public static extern IntPtr GetWatchHandleFor(IntPtr handle);
+    public static extern IntPtr udev_monitor_receive_device(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_filter_add_match_subsystem_devtype")]
-    public static extern int AddFilterMatch(IntPtr handle, string subsystem, string value);
+    public static extern int udev_monitor_filter_add_match_subsystem_devtype(IntPtr handle, string subsystem, string value);
     [DllImport(Library, EntryPoint = "udev_monitor_filter_add_match_tag")]
     public static extern int RemoveFilterMatch(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_monitor_filter_update")]
@@ -359,9 +359,9 @@ internal static class TertiaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_ref")]
     public static extern IntPtr AcquireHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_unref")]
-    public static extern void ReleaseHandle(IntPtr handle);
+    public static extern void udev_unref(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_new")]
-    public static extern IntPtr OpenHandle();
+    public static extern IntPtr udev_new();
     [DllImport(Library, EntryPoint = "udev_get_log_priority")]
     public static extern int QueryStatus(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_set_log_priority")]
@@ -379,13 +379,13 @@ internal static class TertiaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_enumerate_ref")]
     public static extern IntPtr GetEnumeratorHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_unref")]
-    public static extern void DisposeHandle(IntPtr handle);
+    public static extern void udev_enumerate_unref(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_ref")]
     public static extern IntPtr GetDeviceHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_new")]
-    public static extern IntPtr GetChildHandle(IntPtr handle);
+    public static extern IntPtr udev_enumerate_new(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_add_match_subsystem")]
-    public static extern int QueryAttributeCode(IntPtr handle, string name);
+    public static extern int udev_enumerate_add_match_subsystem(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_enumerate_add_nomatch_subsystem")]
     public static extern int ClearAttribute(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_device_set_sysattr_value")]
@@ -401,11 +401,11 @@ internal static class TertiaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_device_get_devnum")]
     public static extern int GetDeviceNumber(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_enumerate_add_match_sysname")]
-    public static extern int SetTag(IntPtr handle, string name);
+    public static extern int udev_enumerate_add_match_sysname(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_enumerate_add_match_tag")]
     public static extern int AddTag(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_enumerate_scan_devices")]
-    public static extern int GetPriority(IntPtr handle);
+    public static extern int udev_enumerate_scan_devices(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_seqnum")]
     public static extern int GetSeqNumber(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devlinks_list_entry")]
@@ -413,11 +413,11 @@ internal static class TertiaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_device_get_sysattr_list_entry")]
     public static extern IntPtr GetSysHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_unref")]
-    public static extern void FreeResources(IntPtr handle);
+    public static extern void udev_device_unref(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_new_from_environment")]
     public static extern IntPtr GetDevHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_new_from_syspath")]
-    public static extern IntPtr OpenMonitor(IntPtr handle, string name);
+    public static extern IntPtr udev_device_new_from_syspath(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_device_new_from_devnum")]
     public static extern IntPtr CreateMonitorFilter(IntPtr handle, char mode, IntPtr data);
     [DllImport(Library, EntryPoint = "udev_device_new_from_subsystem_sysname")]
@@ -427,23 +427,23 @@ internal static class TertiaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_enumerate_get_list_entry")]
     public static extern IntPtr udev_enumerate_get_list_entry(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_parent")]
-    public static extern IntPtr GetNextDevice(IntPtr handle);
+    public static extern IntPtr udev_device_get_parent(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devpath")]
     public static extern NativeUtf8String GetDeviceName(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_subsystem")]
-    public static extern NativeUtf8String GetSubsystem(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_subsystem(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devtype")]
-    public static extern NativeUtf8String GetSysName(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_devtype(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_syspath")]
-    public static extern NativeUtf8String GetDriver(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_syspath(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_sysname")]
-    public static extern NativeUtf8String GetDevPath(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_sysname(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_sysnum")]
-    public static extern NativeUtf8String GetSysPath(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_sysnum(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_devnode")]
-    public static extern NativeUtf8String GetDevNode(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_devnode(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_is_initialized")]
-    public static extern int GetDeviceMajor(IntPtr handle);
+    public static extern int udev_device_get_is_initialized(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_current_tags_list_entry")]
     public static extern IntPtr GetDeviceParent(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_hwdb_new")]
@@ -451,15 +451,15 @@ internal static class TertiaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_queue_get_udev")]
     public static extern IntPtr GetSysParent(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_property_value")]
-    public static extern NativeUtf8String GetAttributeValue(IntPtr handle, string name);
+    public static extern NativeUtf8String udev_device_get_property_value(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_list_entry_get_value")]
     public static extern NativeUtf8String GetPropertyValue(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_properties_list_entry")]
     public static extern IntPtr GetDeviceList(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_action")]
-    public static extern NativeUtf8String GetTagValue(IntPtr handle);
+    public static extern NativeUtf8String udev_device_get_action(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_sysattr_value")]
-    public static extern NativeUtf8String GetSysAttribute(IntPtr handle, string name);
+    public static extern NativeUtf8String udev_device_get_sysattr_value(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_device_get_tags_list_entry")]
     public static extern IntPtr GetDeviceFromSys(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_ref")]
@@ -469,33 +469,33 @@ internal static class TertiaryNativeBinding {
     [DllImport(Library, EntryPoint = "udev_queue_get_udev_is_active")]
     public static extern int GetNumericId(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_list_entry_get_next")]
-    public static extern IntPtr GetUserData(IntPtr handle);
+    public static extern IntPtr udev_list_entry_get_next(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_new_from_device_id")]
     public static extern IntPtr OpenDeviceByName(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_list_entry_get_name")]
-    public static extern NativeUtf8String GetDeviceNodeName(IntPtr handle);
+    public static extern NativeUtf8String udev_list_entry_get_name(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_device_get_driver")]
     public static extern NativeUtf8String GetSeatValue(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_queue_new")]
     public static extern IntPtr GetSeatHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_unref")]
-    public static extern void ResetHandle(IntPtr handle);
+    public static extern void udev_monitor_unref(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_get_userdata")]
     public static extern IntPtr GetFileHandle(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_new_from_netlink")]
-    public static extern IntPtr OpenFileByName(IntPtr handle, string name);
+    public static extern IntPtr udev_monitor_new_from_netlink(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_list_entry_get_by_name")]
     public static extern IntPtr CreateWatch(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_monitor_enable_receiving")]
-    public static extern int GetFileDescriptor(IntPtr handle);
+    public static extern int udev_monitor_enable_receiving(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_set_receive_buffer_size")]
     public static extern int SetWatchFlags(IntPtr handle, int flags);
     [DllImport(Library, EntryPoint = "udev_monitor_get_fd")]
-    public static extern int GetWatchFlags(IntPtr handle);
+    public static extern int udev_monitor_get_fd(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_receive_device")]
-    public static extern IntPtr GetWatchHandleFor(IntPtr handle);
+    public static extern IntPtr udev_monitor_receive_device(IntPtr handle);
     [DllImport(Library, EntryPoint = "udev_monitor_filter_add_match_subsystem_devtype")]
-    public static extern int AddFilterMatch(IntPtr handle, string subsystem, string value);
+    public static extern int udev_monitor_filter_add_match_subsystem_devtype(IntPtr handle, string subsystem, string value);
     [DllImport(Library, EntryPoint = "udev_monitor_filter_add_match_tag")]
     public static extern int RemoveFilterMatch(IntPtr handle, string name);
     [DllImport(Library, EntryPoint = "udev_monitor_filter_update")]
