@@ -6,32 +6,32 @@ using Rewired.Interfaces;
 
 class DeviceDescriptor
 {
-    public string DisplayName;
-    public readonly DeviceLabels Labels;
-    public readonly ControllerFlags Options;
-    public string Alias;
+    public string InputSysPath;
+    public readonly DeviceLabels Capabilities;
+    public readonly ControllerFlags ForceFeedback;
+    public string SysPath;
     public string Suffix;
-    public string Category;
-    public string Tag;
+    public string SysNum;
+    public string DevNode;
     public string Identifier;
-    public string Description;
+    public string DevType;
     public string HardwareName;
-    public bool IsHidden;
-    public bool IsEnabled;
-    public string ProductName;
-    public string ManufacturerName;
-    public string SerialNumber;
+    public bool IsInitialized;
+    public bool IsBluetoothDevice;
+    public string BusType;
+    public string BluetoothAddress;
+    public string Version;
     public int VendorId;
     public int ProductId;
-    public string InstanceName;
+    public string Manufacturer;
     public string HardwareIdentifier;
-    public string UniqueKey;
+    public string SerialNumber;
     public PidVid VendorProductPair;
     public Guid HashGuid;
     public DeviceDescriptor()
     {
-        Labels = new DeviceLabels();
-        Options = new ControllerFlags();
+        Capabilities = new DeviceLabels();
+        ForceFeedback = new ControllerFlags();
     }
     public void InitializeIdentity()
     {
@@ -61,7 +61,7 @@ class DeviceDescriptor
         {
             return false;
         }
-        if (IsEnabled != c.IsEnabled)
+        if (IsBluetoothDevice != c.IsBluetoothDevice)
         {
             return false;
         }
@@ -73,14 +73,14 @@ class DeviceDescriptor
     }
     public class DeviceLabels
     {
-        public string KeyName;
-        public string ButtonName;
-        public string AxisName;
-        public string NegativeName;
-        public string PositiveName;
-        public string HalfAxisName;
-        public string Caption;
-        public string Tooltip;
-        public string Hint;
+        public string Key;
+        public string Led;
+        public string Msc;
+        public string Rel;
+        public string Snd;
+        public string Sw;
+        public string Ff;
+        public string Abs;
+        public string Ev;
     }
 }

@@ -43,14 +43,14 @@ internal abstract class DeviceFilter : DeviceInfo, IDisposable
         get { return this.descriptor.HardwareName; }
     }
 
-    public string SerialNumber
+    public string HardwareIdentifier
     {
         get { return this.descriptor.HardwareIdentifier; }
     }
 
-    public string DevicePath
+    public string Manufacturer
     {
-        get { return this.descriptor.InstanceName; }
+        get { return this.descriptor.Manufacturer; }
     }
 
     public int VendorId
@@ -73,9 +73,9 @@ internal abstract class DeviceFilter : DeviceInfo, IDisposable
         get { return this.descriptor.HashGuid; }
     }
 
-    public bool IsVirtual
+    public bool IsBluetoothDevice
     {
-        get { return this.descriptor.IsEnabled; }
+        get { return this.descriptor.IsBluetoothDevice; }
     }
 
     protected bool IsOpen
@@ -109,7 +109,7 @@ internal abstract class DeviceFilter : DeviceInfo, IDisposable
 
     public bool HasForceFeedback
     {
-        get { return this.descriptor.Options.IsReady; }
+        get { return this.descriptor.ForceFeedback.HasRumble; }
     }
 
     public int MotorCount
@@ -183,7 +183,7 @@ internal abstract class DeviceFilter : DeviceInfo, IDisposable
         if (!this.TryOpen(InputMode.Default)) return;
         // Open Primary only when the feature bits were read; TryOpen closes the Default handle
         // first, so a failed Primary open leaves the device closed and Default is reopened.
-        if (this.ReadForceFeedbackFlags(this.descriptor.Options) && !this.TryOpen(InputMode.Primary))
+        if (this.ReadForceFeedbackFlags(this.descriptor.ForceFeedback) && !this.TryOpen(InputMode.Primary))
         {
             this.TryOpen(InputMode.Default);
         }
@@ -221,24 +221,24 @@ internal abstract class DeviceFilter : DeviceInfo, IDisposable
         {
             return false;
         }
-        flags.IsPressed = BitOps.TestBit(90, (IntPtr)buffer);
-        flags.IsHeld = BitOps.TestBit(82, (IntPtr)buffer);
-        flags.IsReleased = BitOps.TestBit(88, (IntPtr)buffer);
-        flags.IsRepeating = BitOps.TestBit(89, (IntPtr)buffer);
-        flags.IsInverted = BitOps.TestBit(91, (IntPtr)buffer);
-        flags.IsLocked = BitOps.TestBit(92, (IntPtr)buffer);
-        flags.IsDirty = BitOps.TestBit(87, (IntPtr)buffer);
-        flags.IsEnabled = BitOps.TestBit(83, (IntPtr)buffer);
-        flags.IsVisible = BitOps.TestBit(84, (IntPtr)buffer);
-        flags.IsAttached = BitOps.TestBit(85, (IntPtr)buffer);
-        flags.IsSynced = BitOps.TestBit(86, (IntPtr)buffer);
-        flags.IsCached = BitOps.TestBit(93, (IntPtr)buffer);
-        flags.IsShared = BitOps.TestBit(96, (IntPtr)buffer);
-        flags.IsValid = BitOps.TestBit(97, (IntPtr)buffer);
-        flags.IsReady = BitOps.TestBit(80, (IntPtr)buffer);
+        flags.HasSine = BitOps.TestBit(90, (IntPtr)buffer);
+        flags.HasConstant = BitOps.TestBit(82, (IntPtr)buffer);
+        flags.HasSquare = BitOps.TestBit(88, (IntPtr)buffer);
+        flags.HasTriangle = BitOps.TestBit(89, (IntPtr)buffer);
+        flags.HasSawUp = BitOps.TestBit(91, (IntPtr)buffer);
+        flags.HasSawDown = BitOps.TestBit(92, (IntPtr)buffer);
+        flags.HasRamp = BitOps.TestBit(87, (IntPtr)buffer);
+        flags.HasSpring = BitOps.TestBit(83, (IntPtr)buffer);
+        flags.HasFriction = BitOps.TestBit(84, (IntPtr)buffer);
+        flags.HasDamper = BitOps.TestBit(85, (IntPtr)buffer);
+        flags.HasInertia = BitOps.TestBit(86, (IntPtr)buffer);
+        flags.HasCustom = BitOps.TestBit(93, (IntPtr)buffer);
+        flags.HasGain = BitOps.TestBit(96, (IntPtr)buffer);
+        flags.HasAutocenter = BitOps.TestBit(97, (IntPtr)buffer);
+        flags.HasRumble = BitOps.TestBit(80, (IntPtr)buffer);
         long effectCount;
         Comparisons.Ioctl(this.Handle, (ulong)InputNative.EffectCountRequest(), out effectCount);
-        flags.Index = (int)effectCount;
+        flags.EffectCount = (int)effectCount;
         return true;
     }
 

@@ -11,7 +11,7 @@ internal interface DeviceInfo : IDisposable
     int ProductId { get; }
     int VendorId { get; }
     ControllerKind ControllerType { get; }
-    bool IsVirtual { get; }
+    bool IsBluetoothDevice { get; }
     bool HasForceFeedback { get; }
     int MotorCount { get; }
     Controller.Extension Extension { get; }

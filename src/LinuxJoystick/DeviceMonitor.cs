@@ -101,8 +101,8 @@ internal class DeviceMonitor : System.IDisposable {
 					if (inputDevice != System.IntPtr.Zero && NativeBackendRouter.udev_device_get_sysname(inputDevice).ToString().StartsWith("input") && IsJoystick(inputDevice)) {
 						DeviceDescriptor descriptor = new DeviceDescriptor();
 						nint bluetoothLink = NativeBackendRouter.FindDevice(device, "bluetooth", "link");
-						descriptor.IsEnabled = bluetoothLink != System.IntPtr.Zero;
-						descriptor.DisplayName = (string)NativeBackendRouter.udev_device_get_syspath(inputDevice);
+						descriptor.IsBluetoothDevice = bluetoothLink != System.IntPtr.Zero;
+						descriptor.InputSysPath = (string)NativeBackendRouter.udev_device_get_syspath(inputDevice);
 						descriptor.HardwareName = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "name"));
 						try {
 							descriptor.VendorId = System.Convert.ToInt32((string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/vendor"), 16);
@@ -114,37 +114,37 @@ internal class DeviceMonitor : System.IDisposable {
 						}
 						if (!JoystickQuirks.IsIgnored((ushort)descriptor.VendorId, (ushort)descriptor.ProductId)) {
 							descriptors.Add(descriptor);
-							descriptor.ProductName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/bustype");
-							descriptor.SerialNumber = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/version");
-							if (descriptor.IsEnabled) {
-								descriptor.ManufacturerName = (string)NativeBackendRouter.udev_device_get_sysattr_value(bluetoothLink, "address");
+							descriptor.BusType = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/bustype");
+							descriptor.Version = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/version");
+							if (descriptor.IsBluetoothDevice) {
+								descriptor.BluetoothAddress = (string)NativeBackendRouter.udev_device_get_sysattr_value(bluetoothLink, "address");
 								descriptor.HardwareIdentifier = descriptor.HardwareName;
 							} else {
 								nint usbDevice = NativeBackendRouter.FindDevice(device, "usb", "usb_device");
 								if (usbDevice != System.IntPtr.Zero) {
-									descriptor.InstanceName = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "manufacturer"));
+									descriptor.Manufacturer = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "manufacturer"));
 									descriptor.HardwareIdentifier = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "product"));
-									descriptor.UniqueKey = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "serial"));
+									descriptor.SerialNumber = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "serial"));
 								} else {
 									descriptor.HardwareIdentifier = descriptor.HardwareName;
 								}
 							}
-							descriptor.Labels.KeyName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/key");
-							descriptor.Labels.ButtonName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/led");
-							descriptor.Labels.AxisName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/msc");
-							descriptor.Labels.NegativeName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/rel");
-							descriptor.Labels.PositiveName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/snd");
-							descriptor.Labels.HalfAxisName = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/sw");
-							descriptor.Labels.Caption = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/ff");
-							descriptor.Labels.Tooltip = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/abs");
-							descriptor.Labels.Hint = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/ev");
-							descriptor.Alias = (string)NativeBackendRouter.udev_device_get_syspath(device);
-							descriptor.Tag = (string)NativeBackendRouter.udev_device_get_devnode(device);
+							descriptor.Capabilities.Key = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/key");
+							descriptor.Capabilities.Led = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/led");
+							descriptor.Capabilities.Msc = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/msc");
+							descriptor.Capabilities.Rel = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/rel");
+							descriptor.Capabilities.Snd = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/snd");
+							descriptor.Capabilities.Sw = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/sw");
+							descriptor.Capabilities.Ff = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/ff");
+							descriptor.Capabilities.Abs = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/abs");
+							descriptor.Capabilities.Ev = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/ev");
+							descriptor.SysPath = (string)NativeBackendRouter.udev_device_get_syspath(device);
+							descriptor.DevNode = (string)NativeBackendRouter.udev_device_get_devnode(device);
 							descriptor.Identifier = (string)NativeBackendRouter.udev_device_get_devnode(device);
 							descriptor.Suffix = (string)NativeBackendRouter.udev_device_get_sysname(device);
-							descriptor.Category = (string)NativeBackendRouter.udev_device_get_sysnum(device);
-							descriptor.Description = (string)NativeBackendRouter.udev_device_get_devtype(device);
-							descriptor.IsHidden = NativeBackendRouter.udev_device_get_is_initialized(device) == 1;
+							descriptor.SysNum = (string)NativeBackendRouter.udev_device_get_sysnum(device);
+							descriptor.DevType = (string)NativeBackendRouter.udev_device_get_devtype(device);
+							descriptor.IsInitialized = NativeBackendRouter.udev_device_get_is_initialized(device) == 1;
 							descriptor.InitializeIdentity();
 						}
 					}

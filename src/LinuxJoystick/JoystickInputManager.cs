@@ -197,7 +197,7 @@ internal class JoystickInputManager : PlatformInputManager
 			j.hardwareAxisCount = device.AxisCount;
 			j.hardwareButtonCount = device.ButtonCount;
 			j.hardwareHatCount = device.HatCount;
-			j.isBluetoothDevice = info.IsVirtual;
+			j.isBluetoothDevice = info.IsBluetoothDevice;
 			j.supportsVibration = info.HasForceFeedback;
 			j.localVibrationMotorCount = info.MotorCount;
 			j.extension = info.Extension;

@@ -257,22 +257,22 @@ internal class JoystickReport : InputEventBase {
 }
 
 internal class ControllerFlags {
-	public int Index;
-	public bool IsPressed;
-	public bool IsHeld;
-	public bool IsReleased;
-	public bool IsRepeating;
-	public bool IsInverted;
-	public bool IsLocked;
-	public bool IsDirty;
-	public bool IsEnabled;
-	public bool IsVisible;
-	public bool IsAttached;
-	public bool IsSynced;
-	public bool IsCached;
-	public bool IsShared;
-	public bool IsValid;
-	public bool IsReady;
+	public int EffectCount;
+	public bool HasSine;
+	public bool HasConstant;
+	public bool HasSquare;
+	public bool HasTriangle;
+	public bool HasSawUp;
+	public bool HasSawDown;
+	public bool HasRamp;
+	public bool HasSpring;
+	public bool HasFriction;
+	public bool HasDamper;
+	public bool HasInertia;
+	public bool HasCustom;
+	public bool HasGain;
+	public bool HasAutocenter;
+	public bool HasRumble;
 
 	public ControllerFlags() {
 	}
