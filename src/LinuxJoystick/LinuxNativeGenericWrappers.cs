@@ -155,15 +155,15 @@ internal struct DeviceEventKey {
 
 internal class InputEventBase : NativeBuffer {
 	public const int TypeOffset = 0;
-	public const int CodeOffset = 2;
-	public const int StatusOffset = 4;
-	public const int DataOffset = 6;
-	public const int LengthOffset = 8;
-	public const int ReservedOffset = 10;
-	public const int ExtraOffset = 12;
+	public const int IdOffset = 2;
+	public const int DirectionOffset = 4;
+	public const int TriggerButtonOffset = 6;
+	public const int TriggerIntervalOffset = 8;
+	public const int ReplayLengthOffset = 10;
+	public const int ReplayDelayOffset = 12;
 	public const int TrailerOffset = 14;
 
-	public ushort Kind {
+	public ushort Type {
 		get {
 			return this.ReadUShort(TypeOffset);
 		}
@@ -171,52 +171,52 @@ internal class InputEventBase : NativeBuffer {
 			this.Write(value, TypeOffset);
 		}
 	}
-	public short Code {
+	public short Id {
 		get {
-			return this.ReadShort(CodeOffset);
+			return this.ReadShort(IdOffset);
 		}
 		set {
-			this.Write(value, CodeOffset);
+			this.Write(value, IdOffset);
 		}
 	}
-	public ushort Status {
+	public ushort Direction {
 		get {
-			return this.ReadUShort(StatusOffset);
+			return this.ReadUShort(DirectionOffset);
 		}
 		set {
-			this.Write(value, StatusOffset);
+			this.Write(value, DirectionOffset);
 		}
 	}
-	public ushort Data {
+	public ushort TriggerButton {
 		get {
-			return this.ReadUShort(DataOffset);
+			return this.ReadUShort(TriggerButtonOffset);
 		}
 		set {
-			this.Write(value, DataOffset);
+			this.Write(value, TriggerButtonOffset);
 		}
 	}
-	public ushort Length {
+	public ushort TriggerInterval {
 		get {
-			return this.ReadUShort(LengthOffset);
+			return this.ReadUShort(TriggerIntervalOffset);
 		}
 		set {
-			this.Write(value, LengthOffset);
+			this.Write(value, TriggerIntervalOffset);
 		}
 	}
-	public ushort Reserved {
+	public ushort ReplayLength {
 		get {
-			return this.ReadUShort(ReservedOffset);
+			return this.ReadUShort(ReplayLengthOffset);
 		}
 		set {
-			this.Write(value, ReservedOffset);
+			this.Write(value, ReplayLengthOffset);
 		}
 	}
-	public ushort Extra {
+	public ushort ReplayDelay {
 		get {
-			return this.ReadUShort(ExtraOffset);
+			return this.ReadUShort(ReplayDelayOffset);
 		}
 		set {
-			this.Write(value, ExtraOffset);
+			this.Write(value, ReplayDelayOffset);
 		}
 	}
 
@@ -225,34 +225,34 @@ internal class InputEventBase : NativeBuffer {
 }
 
 internal class JoystickReport : InputEventBase {
-	public const int PayloadXOffset = 16;
-	public const int PayloadYOffset = 18;
+	public const int StrongMagnitudeOffset = 16;
+	public const int WeakMagnitudeOffset = 18;
 
-	public ushort PayloadX {
+	public ushort StrongMagnitude {
 		get {
-			return this.ReadUShort(PayloadXOffset);
+			return this.ReadUShort(StrongMagnitudeOffset);
 		}
 		set {
-			this.Write(value, PayloadXOffset);
+			this.Write(value, StrongMagnitudeOffset);
 		}
 	}
-	public ushort PayloadY {
+	public ushort WeakMagnitude {
 		get {
-			return this.ReadUShort(PayloadYOffset);
+			return this.ReadUShort(WeakMagnitudeOffset);
 		}
 		set {
-			this.Write(value, PayloadYOffset);
+			this.Write(value, WeakMagnitudeOffset);
 		}
 	}
 
 	public JoystickReport() {
-		this.Kind = 80;
-		this.Code = -1;
+		this.Type = 80;
+		this.Id = -1;
 	}
 
-	public void SetPayload(ushort x, ushort y) {
-		this.PayloadX = x;
-		this.PayloadY = y;
+	public void SetMagnitudes(ushort strong, ushort weak) {
+		this.StrongMagnitude = strong;
+		this.WeakMagnitude = weak;
 	}
 }
 

@@ -133,28 +133,28 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 		if (motorIndex < 0) return;
 		if (motorIndex >= this.MotorCount) return;
 		if (!this.HasForceFeedback) return;
-		// Zeroes both payloads first, so only the chosen motor keeps a level.
+		// Zeroes both magnitudes first, so only the chosen motor keeps a level.
 		if (stopOtherMotors) {
-			this.vibrationReport.PayloadX = 0;
-			this.vibrationReport.PayloadY = 0;
+			this.vibrationReport.StrongMagnitude = 0;
+			this.vibrationReport.WeakMagnitude = 0;
 		}
 		// Power is clamped to 0..1 and scaled to 0..65535. For example, 0.5 gives 32767 after
 		// truncation.
 		ushort level = (ushort)(Rewired.Utils.MathTools.Clamp01(powerLevel) * 65535.0f);
 		switch (motorIndex) {
 			case 0:
-				this.vibrationReport.PayloadX = level;
+				this.vibrationReport.StrongMagnitude = level;
 				break;
 			case 1:
-				this.vibrationReport.PayloadY = level;
+				this.vibrationReport.WeakMagnitude = level;
 				break;
 		}
 		this.isAcquired = true;
 	}
 	public void SetMotorSpeeds(float strongMotorLevel, float weakMotorLevel) {
 		if (this.HasForceFeedback) {
-			this.vibrationReport.PayloadY = (ushort)(Rewired.Utils.MathTools.Clamp01(weakMotorLevel) * 65535.0f);
-			this.vibrationReport.PayloadX = (ushort)(Rewired.Utils.MathTools.Clamp01(strongMotorLevel) * 65535.0f);
+			this.vibrationReport.WeakMagnitude = (ushort)(Rewired.Utils.MathTools.Clamp01(weakMotorLevel) * 65535.0f);
+			this.vibrationReport.StrongMagnitude = (ushort)(Rewired.Utils.MathTools.Clamp01(strongMotorLevel) * 65535.0f);
 			this.isAcquired = true;
 		}
 	}
@@ -178,7 +178,7 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 		// 1, which starts playback of the uploaded effect.
 		outputBuffer.Write((ushort)21, offset);
 		offset += 2;
-		outputBuffer.Write((ushort)packet.Code, offset);
+		outputBuffer.Write((ushort)packet.Id, offset);
 		offset += 2;
 		outputBuffer.Write(1, offset);
 		HidOutputApi.Write(Handle, (IntPtr)outputBuffer, outputBuffer.Length);
