@@ -55,36 +55,36 @@ class ControllerElement : InputElement
         SetValue(absInfo.Value, ReInput.realTime);
     }
 
-    public void SetValue(int c, double d)
+    public void SetValue(int value, double time)
     {
-        RawValue = c;
-        lastUpdateTime = d;
-        if (!HasBeenActive && c != 0)
+        RawValue = value;
+        lastUpdateTime = time;
+        if (!HasBeenActive && value != 0)
         {
             HasBeenActive = true;
         }
     }
 
-    public void AddValue(int c, double d)
+    public void AddValue(int delta, double time)
     {
-        SetValue(RawValue + c, d);
+        SetValue(RawValue + delta, time);
     }
 
-    public static ControllerElement CreateSimple(int c)
+    public static ControllerElement CreateSimple(int keyCode)
     {
-        return new ControllerElement(c);
+        return new ControllerElement(keyCode);
     }
 
-    public static ControllerElement CreateRelative(int c, AxisRange d)
+    public static ControllerElement CreateRelative(int keyCode, AxisRange range)
     {
-        return new ControllerElement(c, d)
+        return new ControllerElement(keyCode, range)
         {
             isRelative = true
         };
     }
 
-    public static ControllerElement CreateAbsolute(int c, AbsInfo d)
+    public static ControllerElement CreateAbsolute(int keyCode, AbsInfo absInfo)
     {
-        return new ControllerElement(c, d);
+        return new ControllerElement(keyCode, absInfo);
     }
 }

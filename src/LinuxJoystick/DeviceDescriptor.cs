@@ -43,29 +43,29 @@ class DeviceDescriptor
         }
         HashGuid = MiscTools.CreateGuidHashSHA1(identity);
     }
-    public bool Matches(DeviceDescriptor c)
+    public bool Matches(DeviceDescriptor other)
     {
-        if (c == null)
+        if (other == null)
         {
             return false;
         }
-        if (VendorId != c.VendorId)
+        if (VendorId != other.VendorId)
         {
             return false;
         }
-        if (ProductId != c.ProductId)
+        if (ProductId != other.ProductId)
         {
             return false;
         }
-        if (HardwareIdentifier != c.HardwareIdentifier)
+        if (HardwareIdentifier != other.HardwareIdentifier)
         {
             return false;
         }
-        if (IsBluetoothDevice != c.IsBluetoothDevice)
+        if (IsBluetoothDevice != other.IsBluetoothDevice)
         {
             return false;
         }
-        if (Identifier != c.Identifier)
+        if (Identifier != other.Identifier)
         {
             return false;
         }

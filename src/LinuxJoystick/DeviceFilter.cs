@@ -17,7 +17,7 @@ internal abstract class DeviceFilter : DeviceInfo, IDisposable
 
     private InputMode currentMode = InputMode.Default;
 
-    protected bool isAcquired;
+    protected bool vibrationChanged;
 
     private bool disposed;
 

@@ -246,11 +246,11 @@ internal class DeviceMonitor : System.IDisposable {
 		if (string.IsNullOrEmpty(value)) {
 			return false;
 		}
-		int index;
-		if (!int.TryParse(value, out index)) {
+		int number;
+		if (!int.TryParse(value, out number)) {
 			return false;
 		}
-		return index > 0;
+		return number > 0;
 	}
 	private void MonitorThreadProc() {
 		while (!shutdownRequested) {

@@ -107,7 +107,7 @@ internal class ButtonElement : InputElement
 		UpdateValue(initialValue, ReInput.realTime);
 	}
 
-	public void SetUpdateLoop2(UpdateLoopType updateLoop)
+	public void SetUpdateLoop(UpdateLoopType updateLoop)
 	{
 		buttonLoopSet.SetUpdateLoop(updateLoop);
 	}
@@ -147,7 +147,7 @@ internal class AnalogStickElement : InputElement
 
 	public int ValueX => RawValue;
 
-	public int ValueYProperty => valueY;
+	public int ValueY => valueY;
 
 	public void GetValueStrings(out string valueXString, out string valueYString)
 	{
@@ -194,9 +194,9 @@ internal class AnalogStickElement : InputElement
 		SecondKeyCode = keyCodeY;
 		this.absInfoX = absInfoX;
 		this.absInfoY = absInfoY;
-		double c = ReInput.realTime;
-		UpdateAxis(0, 0, c);
-		UpdateAxis(0, 1, c);
+		double time = ReInput.realTime;
+		UpdateAxis(0, 0, time);
+		UpdateAxis(0, 1, time);
 		ignoreInputUntil = global::Rewired.ReInput.time.unscaledTime + 1.0;
 		ignoreInput = true;
 	}

@@ -11,7 +11,7 @@ internal class JoystickInputManager : PlatformInputManager
 	private List<JoystickEntry> _joysticks;
 	private int _activeDeviceCount;
 	private JoystickRegistry _registry;
-	private bool skipFrame;
+	private bool devicesChanged;
 	private System.Action<int, ControllerDataUpdater> _inputDataUpdateDelegate;
 	private PlatformInputManager _primaryManager;
 	private readonly bool _handleJoysticks;
@@ -77,7 +77,7 @@ internal class JoystickInputManager : PlatformInputManager
 			_inputSource.Update();
 		}
 		if(!_handleJoysticks) return;
-		if(skipFrame) {
+		if(devicesChanged) {
 			CheckForControllerChanges();
 		}
 		if(_inputSource != null) {
@@ -132,7 +132,7 @@ internal class JoystickInputManager : PlatformInputManager
 	[CustomObfuscation(rename = false)]
 	public override void SystemDeviceConnected() {
 		if(_handleJoysticks) {
-			skipFrame = true;
+			devicesChanged = true;
 		}
 		if(_SystemDeviceConnectedEvent != null) _SystemDeviceConnectedEvent();
 	}
@@ -140,7 +140,7 @@ internal class JoystickInputManager : PlatformInputManager
 	[CustomObfuscation(rename = false)]
 	public override void SystemDeviceDisconnected() {
 		if(_handleJoysticks) {
-			skipFrame = true;
+			devicesChanged = true;
 		}
 		if(_SystemDeviceDisconnectedEvent != null) _SystemDeviceDisconnectedEvent();
 	}
@@ -352,8 +352,8 @@ internal class JoystickInputManager : PlatformInputManager
 
 			// see if any known devices match this device
 			foreach(var record in _registry.FindMatches(j, matchType)) {
-				if(record.inputManagerId2 < 0) continue; // not yet assigned an inputManagerId - will be handled elsewhere
-				if(ContainsRewiredId(currentJoysticks, record.rewiredId2)) continue; // device already replaced
+				if(record.inputManagerId < 0) continue; // not yet assigned an inputManagerId - will be handled elsewhere
+				if(ContainsRewiredId(currentJoysticks, record.rewiredId)) continue; // device already replaced
 				selectedRecord = record;
 				break; // found one
 			}
@@ -361,13 +361,13 @@ internal class JoystickInputManager : PlatformInputManager
 			if(selectedRecord == null) continue; // no matches found, skip
 
 			// copy over those values
-			int inputManagerId = selectedRecord.inputManagerId2;
+			int inputManagerId = selectedRecord.inputManagerId;
 			if(!IsInputManagerIdAvailable(currentJoysticks, inputManagerId)) { // the id is already used by another device
 				inputManagerId = GetFirstAvailableId(currentJoysticks); // get a new unique id
-				selectedRecord.inputManagerId2 = inputManagerId; // store the new id in the record
+				selectedRecord.inputManagerId = inputManagerId; // store the new id in the record
 			}
 			j.inputManagerId = inputManagerId;
-			j.rewiredId = selectedRecord.rewiredId2;
+			j.rewiredId = selectedRecord.rewiredId;
 
 			_registry.Register(j);
 		}
@@ -376,7 +376,7 @@ internal class JoystickInputManager : PlatformInputManager
 	private void CheckForControllerChanges() {
 		var devices = GetSystemJoysticks();
 		if(HaveDevicesChanged(devices)) PollForControllers(devices);
-		skipFrame = false;
+		devicesChanged = false;
 	}
 
 	private bool HaveDevicesChanged(IList<JoystickDevice> devices) {
@@ -416,7 +416,7 @@ internal class JoystickInputManager : PlatformInputManager
 		return false;
 	}
 
-	private void NotifyUnmatchedJoysticks(List<JoystickEntry> sourceList, List<JoystickEntry> currentJoysticks, bool broadcastMessage) {
+	private void NotifyUnmatchedJoysticks(List<JoystickEntry> sourceList, List<JoystickEntry> currentJoysticks, bool connected) {
 		if(sourceList == null) return;
 
 		int count = sourceList.Count;
@@ -434,12 +434,12 @@ internal class JoystickInputManager : PlatformInputManager
 			}
 			if(exists) continue;
 
-			SendDeviceEvent(sourceList[i], broadcastMessage);
+			SendDeviceEvent(sourceList[i], connected);
 		}
 	}
 
-	private void SendDeviceEvent(JoystickEntry j, bool broadcastMessage) {
-		if(broadcastMessage) {
+	private void SendDeviceEvent(JoystickEntry j, bool connected) {
+		if(connected) {
 			if(_DeviceConnectedEvent != null) _DeviceConnectedEvent(j.ToBridgedController());
 		} else {
 			if(_DeviceDisconnectedEvent != null) _DeviceDisconnectedEvent(j.ToControllerDisconnectedEventArgs());
@@ -448,7 +448,7 @@ internal class JoystickInputManager : PlatformInputManager
 
 	private void OnDeviceChanged() {
 		if(_handleJoysticks) {
-			skipFrame = true;
+			devicesChanged = true;
 		}
 		SystemDeviceConnected();
 	}
@@ -554,17 +554,17 @@ internal class JoystickInputManager : PlatformInputManager
 
 			Update();
 		}
-		public void CopyFrom(JoystickEntry c) {
-			if(c == null) return;
-			inputManagerId = c.inputManagerId;
-			rewiredId = c.rewiredId;
-			for(int i = 0; i < Rewired.Utils.MathTools.Min(axisValues.Length, c.axisValues.Length); i++) {
-				axisValues[i] = c.axisValues[i];
+		public void CopyFrom(JoystickEntry other) {
+			if(other == null) return;
+			inputManagerId = other.inputManagerId;
+			rewiredId = other.rewiredId;
+			for(int i = 0; i < Rewired.Utils.MathTools.Min(axisValues.Length, other.axisValues.Length); i++) {
+				axisValues[i] = other.axisValues[i];
 			}
-			for(int i = 0; i < Rewired.Utils.MathTools.Min(buttonValues.Length, c.buttonValues.Length); i++) {
-				buttonValues[i] = c.buttonValues[i];
+			for(int i = 0; i < Rewired.Utils.MathTools.Min(buttonValues.Length, other.buttonValues.Length); i++) {
+				buttonValues[i] = other.buttonValues[i];
 			}
-			_hasReceivedInput = c._hasReceivedInput;
+			_hasReceivedInput = other._hasReceivedInput;
 		}
 
 		[CustomObfuscation(rename = false)]
@@ -962,10 +962,10 @@ internal class JoystickInputManager : PlatformInputManager
 			for(int i = 0; i < count; i++) {
 				var r = _records[i];
 				if(!r.Matches(j, MatchMode.ByInstanceGuid)) continue;
-				r.rewiredId2 = j.rewiredId;
-				r.instanceGuid2 = j.joystickId;
+				r.rewiredId = j.rewiredId;
+				r.instanceGuid = j.joystickId;
 				r.identityGuid = j.identityGuid;
-				r.inputManagerId2 = j.inputManagerId;
+				r.inputManagerId = j.inputManagerId;
 				r.axisCount = j.hardwareAxisCount;
 				r.buttonCount = j.hardwareButtonCount;
 				r.hatCount = j.hardwareHatCount;
@@ -975,10 +975,10 @@ internal class JoystickInputManager : PlatformInputManager
 
 			// record doesn't exist
 			_records.Add(new JoystickRecord() {
-				rewiredId2 = j.rewiredId,
-				instanceGuid2 = j.joystickId,
+				rewiredId = j.rewiredId,
+				instanceGuid = j.joystickId,
 				identityGuid = j.identityGuid,
-				inputManagerId2 = j.inputManagerId,
+				inputManagerId = j.inputManagerId,
 				axisCount = j.hardwareAxisCount,
 				buttonCount = j.hardwareButtonCount,
 				hatCount = j.hardwareHatCount
@@ -1006,26 +1006,26 @@ internal class JoystickInputManager : PlatformInputManager
 			int count = _records.Count;
 			for(int i = count - 1; i >= 0; i--) {
 				if(i == excludeIndex) continue;
-				if(_records[i].rewiredId2 != rewiredId && _records[i].instanceGuid2 != instanceGuid) continue;
+				if(_records[i].rewiredId != rewiredId && _records[i].instanceGuid != instanceGuid) continue;
 				_records.RemoveAt(i);
 			}
 		}
 
 		public class JoystickRecord {
-			public int rewiredId2;
-			public System.Guid instanceGuid2;
+			public int rewiredId;
+			public System.Guid instanceGuid;
 			public System.Guid identityGuid;
-			public int inputManagerId2;
+			public int inputManagerId;
 			public int axisCount;
 			public int buttonCount;
 			public int hatCount;
 
 			public bool Matches(JoystickEntry j, MatchMode matchMode) {
-				if(j.rewiredId == rewiredId2) return true;
+				if(j.rewiredId == rewiredId) return true;
 				if(axisCount != j.hardwareAxisCount) return false;
 				if(buttonCount != j.hardwareButtonCount) return false;
 				if(hatCount != j.hardwareHatCount) return false;
-				if(matchMode == MatchMode.ByInstanceGuid) return instanceGuid2 == j.joystickId;
+				if(matchMode == MatchMode.ByInstanceGuid) return instanceGuid == j.joystickId;
 				if(matchMode == MatchMode.ByPersistentGuid) return identityGuid == j.identityGuid;
 				throw new System.ArgumentOutOfRangeException("matchMode");
 			}

@@ -13,15 +13,15 @@ internal partial class SupportedDevice
     // hands each to its element.
     private void PollEvents()
     {
-        if (!this.IsOpen || capsEntries == null) return;
+        if (!this.IsOpen || inputEvents == null) return;
         nint bytes;
-        while ((bytes = HidApi.Read(Handle, capsEntries, capsEntriesSize)) > 0)
+        while ((bytes = HidApi.Read(Handle, inputEvents, inputEventsSize)) > 0)
         {
             double time = ReInput.realTime;
-            int count = (int)bytes / capsEntrySize;
+            int count = (int)bytes / inputEventSize;
             for (int i = 0; i < count; i++)
             {
-                HandleEvent(capsEntries[i].Type, capsEntries[i].Code, capsEntries[i].Value, time);
+                HandleEvent(inputEvents[i].Type, inputEvents[i].Code, inputEvents[i].Value, time);
             }
         }
     }

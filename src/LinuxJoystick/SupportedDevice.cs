@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using Rewired;
 
 internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, JoystickDevice {
-	private const int CapsEntryCount = 32;
+	private const int InputEventCount = 32;
 	private const int MinAbsAxisCode = 0;
 	private const int MaxAbsAxisCode = 46;
 	// Relative axes are keyed past the absolute codes (0..63), so absolute X and relative X keep
@@ -26,9 +26,9 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 	private bool hasChangedElements;
 	private AbsInfoBuffer absInfoBuffer;
 	private Rewired.Utils.Classes.Data.NativeBuffer keyStateBuffer;
-	private InputNative.HidCapsEntry[] capsEntries;
-	private int capsEntriesSize;
-	private int capsEntrySize;
+	private InputNative.HidCapsEntry[] inputEvents;
+	private int inputEventsSize;
+	private int inputEventSize;
 	private Rewired.Utils.Classes.Data.NativeBuffer outputBuffer;
 	private JoystickReport vibrationReport;
 	private static int nextJoystickId;
@@ -79,9 +79,9 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 	protected override void Initialize() {
 		absInfoBuffer = new AbsInfoBuffer();
 		keyStateBuffer = new Rewired.Utils.Classes.Data.NativeBuffer(768);
-		capsEntries = new InputNative.HidCapsEntry[CapsEntryCount];
-		capsEntriesSize = capsEntries.Length * Marshal.SizeOf(typeof(InputNative.HidCapsEntry));
-		capsEntrySize = Marshal.SizeOf(typeof(InputNative.HidCapsEntry));
+		inputEvents = new InputNative.HidCapsEntry[InputEventCount];
+		inputEventsSize = inputEvents.Length * Marshal.SizeOf(typeof(InputNative.HidCapsEntry));
+		inputEventSize = Marshal.SizeOf(typeof(InputNative.HidCapsEntry));
 		ReadCapabilities();
 		if (!this.IsConnected) return;
 		int i;
@@ -112,15 +112,15 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 	public override void Update(UpdateLoopType updateLoopType) {
 		int i;
 		for (i = 0; i < buttonCount; i++) {
-			buttons[i].SetUpdateLoop2(updateLoopType);
+			buttons[i].SetUpdateLoop(updateLoopType);
 		}
 		PollEvents();
-		// isAcquired marks a pending rumble change. It is sent at most once per Update, after
+		// vibrationChanged marks a pending rumble change. It is sent at most once per Update, after
 		// events are polled, and is cleared even when SendVibration skips because the device is
 		// not ready.
-		if (this.isAcquired) {
+		if (this.vibrationChanged) {
 			this.SendVibration();
-			this.isAcquired = false;
+			this.vibrationChanged = false;
 		}
 	}
 	public override void UpdateFinished() {
@@ -149,13 +149,13 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 				this.vibrationReport.WeakMagnitude = level;
 				break;
 		}
-		this.isAcquired = true;
+		this.vibrationChanged = true;
 	}
 	public void SetMotorSpeeds(float strongMotorLevel, float weakMotorLevel) {
 		if (this.HasForceFeedback) {
 			this.vibrationReport.WeakMagnitude = (ushort)(Rewired.Utils.MathTools.Clamp01(weakMotorLevel) * 65535.0f);
 			this.vibrationReport.StrongMagnitude = (ushort)(Rewired.Utils.MathTools.Clamp01(strongMotorLevel) * 65535.0f);
-			this.isAcquired = true;
+			this.vibrationChanged = true;
 		}
 	}
 	public override void StopVibration() {
@@ -383,18 +383,18 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 		}
 		return 0;
 	}
-	private ControllerElement CreateAxis(int axisIndex) {
+	private ControllerElement CreateAxis(int code) {
 		// Relative axes become range-limited axes with a timeout only for devices listed as
 		// needing conversion. All others get a simple axis.
-		if (Rewired.HID.SpecialDevices.RequiresRelativeToAbsoluteAxisConversion((ushort)this.VendorId, (ushort)this.ProductId, null) && axisIndex >= 0 && axisIndex <= 15) {
+		if (Rewired.HID.SpecialDevices.RequiresRelativeToAbsoluteAxisConversion((ushort)this.VendorId, (ushort)this.ProductId, null) && code >= 0 && code <= 15) {
 			float timeout = Rewired.HID.SpecialDevices.GetRelativeToAbsoluteAxisEventTimeout((ushort)this.VendorId, (ushort)this.ProductId, null);
 			int min;
 			int max;
 			int deadZone;
 			Rewired.HID.SpecialDevices.GetRelativeAxisRanges((ushort)this.VendorId, (ushort)this.ProductId, out min, out max, out deadZone);
-			return ControllerElement.CreateRelative(axisIndex, new AxisRange(min, max, deadZone, timeout));
+			return ControllerElement.CreateRelative(code, new AxisRange(min, max, deadZone, timeout));
 		} else {
-			return ControllerElement.CreateSimple(axisIndex);
+			return ControllerElement.CreateSimple(code);
 		}
 	}
 	~SupportedDevice() {
@@ -411,12 +411,12 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 		}
 		this.disposed = true;
 	}
-	public void GetHatDebugData(int index, out string eventType, out string deviceEventStatesString) {
-		eventType = null;
-		deviceEventStatesString = null;
+	public void GetHatDebugData(int index, out string valueXString, out string valueYString) {
+		valueXString = null;
+		valueYString = null;
 		if (index < 0) return;
 		if (index >= hatCount) return;
-		this.hats[index].GetValueStrings(out eventType, out deviceEventStatesString);
+		this.hats[index].GetValueStrings(out valueXString, out valueYString);
 	}
 	public static bool IsSupportedDevice(ushort vendorId, ushort productId) {
 		return Rewired.HID.SpecialDevices.IsSupportedSpecialDevice(vendorId, productId, null);
