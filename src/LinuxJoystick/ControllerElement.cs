@@ -51,7 +51,7 @@ class ControllerElement : InputElement
     }
     ControllerElement(int keyCode, AbsInfo absInfo) : base(keyCode)
     {
-        Info = (AxisAbsInfo)absInfo;
+        Info = absInfo;
         SetValue(absInfo.Value, ReInput.realTime);
     }
 

@@ -215,9 +215,9 @@ internal abstract class DeviceFilter : DeviceInfo, IDisposable
         // + 127 / 64 = 2 and bitCount = 128.
         int words = 1 + FeedbackBitCount / BitOps.BitsPerLong;
         int bitCount = words * BitOps.BitsPerLong;
-        var buffer = new Rewired.Utils.Classes.Data.NativeBuffer(words * (Rewired.Utils.SystemInfo.is64Bit ? 8 : 4));
+        var buffer = new Rewired.Utils.Classes.Data.NativeBuffer(words * BitOps.LongSize);
         // When the bits request fails, no flag is written and Setup stays in Default mode.
-        if (Comparisons.Ioctl(this.Handle, (ulong)InputNative.BitsRequest(21, bitCount), (IntPtr)buffer) < 0)
+        if (Comparisons.Ioctl(this.Handle, InputNative.BitsRequest(21, bitCount), (IntPtr)buffer) < 0)
         {
             return false;
         }
@@ -237,7 +237,7 @@ internal abstract class DeviceFilter : DeviceInfo, IDisposable
         flags.HasAutocenter = BitOps.TestBit(97, (IntPtr)buffer);
         flags.HasRumble = BitOps.TestBit(80, (IntPtr)buffer);
         long effectCount;
-        Comparisons.Ioctl(this.Handle, (ulong)InputNative.EffectCountRequest(), out effectCount);
+        Comparisons.Ioctl(this.Handle, InputNative.EffectCountRequest(), out effectCount);
         flags.EffectCount = (int)effectCount;
         return true;
     }

@@ -94,7 +94,7 @@ internal class DeviceMonitor : System.IDisposable {
 			NativeBackendRouter.udev_enumerate_scan_devices(enumerator);
 			nint entry = NativeBackendRouter.udev_enumerate_get_list_entry(enumerator);
 			while (entry != System.IntPtr.Zero) {
-				string sysPath = (string)NativeBackendRouter.udev_list_entry_get_name(entry);
+				string sysPath = NativeBackendRouter.udev_list_entry_get_name(entry);
 				nint device = NativeBackendRouter.udev_device_new_from_syspath(context, sysPath);
 				if (device != System.IntPtr.Zero) {
 					nint inputDevice = NativeBackendRouter.udev_device_get_parent(device);
@@ -102,48 +102,48 @@ internal class DeviceMonitor : System.IDisposable {
 						DeviceDescriptor descriptor = new DeviceDescriptor();
 						nint bluetoothLink = NativeBackendRouter.FindDevice(device, "bluetooth", "link");
 						descriptor.IsBluetoothDevice = bluetoothLink != System.IntPtr.Zero;
-						descriptor.InputSysPath = (string)NativeBackendRouter.udev_device_get_syspath(inputDevice);
-						descriptor.HardwareName = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "name"));
+						descriptor.InputSysPath = NativeBackendRouter.udev_device_get_syspath(inputDevice);
+						descriptor.HardwareName = Rewired.Utils.StringTools.SanitizeDeviceString(NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "name"));
 						try {
-							descriptor.VendorId = System.Convert.ToInt32((string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/vendor"), 16);
+							descriptor.VendorId = System.Convert.ToInt32(NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/vendor"), 16);
 						} catch {
 						}
 						try {
-							descriptor.ProductId = System.Convert.ToInt32((string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/product"), 16);
+							descriptor.ProductId = System.Convert.ToInt32(NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/product"), 16);
 						} catch {
 						}
 						if (!JoystickQuirks.IsIgnored((ushort)descriptor.VendorId, (ushort)descriptor.ProductId)) {
 							descriptors.Add(descriptor);
-							descriptor.BusType = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/bustype");
-							descriptor.Version = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/version");
+							descriptor.BusType = NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/bustype");
+							descriptor.Version = NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "id/version");
 							if (descriptor.IsBluetoothDevice) {
-								descriptor.BluetoothAddress = (string)NativeBackendRouter.udev_device_get_sysattr_value(bluetoothLink, "address");
+								descriptor.BluetoothAddress = NativeBackendRouter.udev_device_get_sysattr_value(bluetoothLink, "address");
 								descriptor.HardwareIdentifier = descriptor.HardwareName;
 							} else {
 								nint usbDevice = NativeBackendRouter.FindDevice(device, "usb", "usb_device");
 								if (usbDevice != System.IntPtr.Zero) {
-									descriptor.Manufacturer = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "manufacturer"));
-									descriptor.HardwareIdentifier = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "product"));
-									descriptor.SerialNumber = Rewired.Utils.StringTools.SanitizeDeviceString((string)NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "serial"));
+									descriptor.Manufacturer = Rewired.Utils.StringTools.SanitizeDeviceString(NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "manufacturer"));
+									descriptor.HardwareIdentifier = Rewired.Utils.StringTools.SanitizeDeviceString(NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "product"));
+									descriptor.SerialNumber = Rewired.Utils.StringTools.SanitizeDeviceString(NativeBackendRouter.udev_device_get_sysattr_value(usbDevice, "serial"));
 								} else {
 									descriptor.HardwareIdentifier = descriptor.HardwareName;
 								}
 							}
-							descriptor.Capabilities.Key = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/key");
-							descriptor.Capabilities.Led = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/led");
-							descriptor.Capabilities.Msc = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/msc");
-							descriptor.Capabilities.Rel = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/rel");
-							descriptor.Capabilities.Snd = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/snd");
-							descriptor.Capabilities.Sw = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/sw");
-							descriptor.Capabilities.Ff = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/ff");
-							descriptor.Capabilities.Abs = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/abs");
-							descriptor.Capabilities.Ev = (string)NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/ev");
-							descriptor.SysPath = (string)NativeBackendRouter.udev_device_get_syspath(device);
-							descriptor.DevNode = (string)NativeBackendRouter.udev_device_get_devnode(device);
-							descriptor.Identifier = (string)NativeBackendRouter.udev_device_get_devnode(device);
-							descriptor.Suffix = (string)NativeBackendRouter.udev_device_get_sysname(device);
-							descriptor.SysNum = (string)NativeBackendRouter.udev_device_get_sysnum(device);
-							descriptor.DevType = (string)NativeBackendRouter.udev_device_get_devtype(device);
+							descriptor.Capabilities.Key = NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/key");
+							descriptor.Capabilities.Led = NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/led");
+							descriptor.Capabilities.Msc = NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/msc");
+							descriptor.Capabilities.Rel = NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/rel");
+							descriptor.Capabilities.Snd = NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/snd");
+							descriptor.Capabilities.Sw = NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/sw");
+							descriptor.Capabilities.Ff = NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/ff");
+							descriptor.Capabilities.Abs = NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/abs");
+							descriptor.Capabilities.Ev = NativeBackendRouter.udev_device_get_sysattr_value(inputDevice, "capabilities/ev");
+							descriptor.SysPath = NativeBackendRouter.udev_device_get_syspath(device);
+							descriptor.DevNode = NativeBackendRouter.udev_device_get_devnode(device);
+							descriptor.Identifier = NativeBackendRouter.udev_device_get_devnode(device);
+							descriptor.Suffix = NativeBackendRouter.udev_device_get_sysname(device);
+							descriptor.SysNum = NativeBackendRouter.udev_device_get_sysnum(device);
+							descriptor.DevType = NativeBackendRouter.udev_device_get_devtype(device);
 							descriptor.IsInitialized = NativeBackendRouter.udev_device_get_is_initialized(device) == 1;
 							descriptor.InitializeIdentity();
 						}
@@ -175,14 +175,14 @@ internal class DeviceMonitor : System.IDisposable {
 				}
 				existing = FindMatchingDevice(devices, descriptor);
 				if (existing != null) {
-					updated.Add((DeviceInfo)existing);
+					updated.Add(existing);
 				} else {
 					created = new SupportedDevice(descriptor);
 					if (!created.IsConnected) {
 						created.Dispose();
 						continue;
 					}
-					updated.Add((DeviceInfo)created);
+					updated.Add(created);
 				}
 			}
 			for (i = 0; i < devices.Count; i++) {
@@ -225,14 +225,14 @@ internal class DeviceMonitor : System.IDisposable {
 			return true;
 		}
 		for (int index = 0; index < 32; index++) {
-			string jsDevice = (string)NativeBackendRouter.udev_device_get_sysattr_value(deviceHandle, "js" + index + "/dev");
+			string jsDevice = NativeBackendRouter.udev_device_get_sysattr_value(deviceHandle, "js" + index + "/dev");
 			if (!string.IsNullOrEmpty(jsDevice)) {
 				return true;
 			}
 		}
 		try {
-			ushort vendorId = (ushort)System.Convert.ToInt32((string)NativeBackendRouter.udev_device_get_sysattr_value(deviceHandle, "id/vendor"), 16);
-			ushort productId = (ushort)System.Convert.ToInt32((string)NativeBackendRouter.udev_device_get_sysattr_value(deviceHandle, "id/product"), 16);
+			ushort vendorId = (ushort)System.Convert.ToInt32(NativeBackendRouter.udev_device_get_sysattr_value(deviceHandle, "id/vendor"), 16);
+			ushort productId = (ushort)System.Convert.ToInt32(NativeBackendRouter.udev_device_get_sysattr_value(deviceHandle, "id/product"), 16);
 			if (SupportedDevice.IsSupportedDevice(vendorId, productId)) {
 				return true;
 			}
@@ -242,7 +242,7 @@ internal class DeviceMonitor : System.IDisposable {
 		return false;
 	}
 	private static bool HasJoystickProperty(nint deviceHandle) {
-		string value = (string)NativeBackendRouter.udev_device_get_property_value(deviceHandle, JoystickPropertyName);
+		string value = NativeBackendRouter.udev_device_get_property_value(deviceHandle, JoystickPropertyName);
 		if (string.IsNullOrEmpty(value)) {
 			return false;
 		}
@@ -273,8 +273,7 @@ internal class DeviceMonitor : System.IDisposable {
 				if (device == System.IntPtr.Zero) {
 					break;
 				}
-				_ = (string)NativeBackendRouter.udev_device_get_action(device);
-				eventKey = new DeviceEventKey((string)NativeBackendRouter.udev_device_get_devnode(device), (string)NativeBackendRouter.udev_device_get_subsystem(device), (string)NativeBackendRouter.udev_device_get_devtype(device), (string)NativeBackendRouter.udev_device_get_action(device));
+				eventKey = new DeviceEventKey(NativeBackendRouter.udev_device_get_devnode(device), NativeBackendRouter.udev_device_get_subsystem(device), NativeBackendRouter.udev_device_get_devtype(device), NativeBackendRouter.udev_device_get_action(device));
 				pendingEvents.Enqueue(eventKey);
 				NativeBackendRouter.udev_device_unref(device);
 			}

@@ -54,22 +54,7 @@ internal class AxisAbsInfo
 	{
 		if (IsAbsolute)
 		{
-			object[] obj = new object[14];
-			obj[0] = "isAbsolute: ";
-			obj[1] = IsAbsolute;
-			obj[2] = " Min: ";
-			obj[3] = Min;
-			obj[4] = " Max: ";
-			obj[5] = Max;
-			obj[6] = " Zero: ";
-			obj[7] = Zero;
-			obj[8] = " Fuzz: ";
-			obj[9] = Fuzz;
-			obj[10] = " Flat: ";
-			obj[11] = Flat;
-			obj[12] = " Res: ";
-			obj[13] = Resolution;
-			return string.Concat(obj);
+			return string.Concat("isAbsolute: ", IsAbsolute, " Min: ", Min, " Max: ", Max, " Zero: ", Zero, " Fuzz: ", Fuzz, " Flat: ", Flat, " Res: ", Resolution);
 		}
 
 		return string.Concat("isAbsolute: ", IsAbsolute);
@@ -151,22 +136,8 @@ internal class AnalogStickElement : InputElement
 
 	public void GetValueStrings(out string valueXString, out string valueYString)
 	{
-		object[] obj = new object[4]
-		{
-			" Value: ",
-			RawValue,
-			" ",
-			absInfoX
-		};
-		object[] obj2 = new object[4]
-		{
-			" Value: ",
-			valueY,
-			" ",
-			absInfoY
-		};
-		valueXString = string.Concat(obj);
-		valueYString = string.Concat(obj2);
+		valueXString = string.Concat(" Value: ", RawValue, " ", absInfoX);
+		valueYString = string.Concat(" Value: ", valueY, " ", absInfoY);
 	}
 
 	public int Angle
@@ -178,7 +149,7 @@ internal class AnalogStickElement : InputElement
 				return -1;
 			}
 
-			int result = (int)(Math.Atan2(RawValue, valueY * -1f) * 180.0 / 3.1415926535897931);
+			int result = (int)(Math.Atan2(RawValue, valueY * -1f) * 180.0 / Math.PI);
 			if (result < 0)
 			{
 				result += 360;
@@ -197,7 +168,7 @@ internal class AnalogStickElement : InputElement
 		double time = ReInput.realTime;
 		UpdateAxis(0, 0, time);
 		UpdateAxis(0, 1, time);
-		ignoreInputUntil = global::Rewired.ReInput.time.unscaledTime + 1.0;
+		ignoreInputUntil = ReInput.time.unscaledTime + IgnoreInputDuration;
 		ignoreInput = true;
 	}
 
@@ -205,7 +176,7 @@ internal class AnalogStickElement : InputElement
 	{
 		if (ignoreInput)
 		{
-			if (global::Rewired.ReInput.time.unscaledTime > ignoreInputUntil)
+			if (ReInput.time.unscaledTime > ignoreInputUntil)
 			{
 				ignoreInput = false;
 			}

@@ -212,7 +212,7 @@ internal class JoystickInputManager : PlatformInputManager
 		AssignJoystickIds(oldCount, count, oldJoysticks, _joysticks);
 
 		for(int i = 0; i < count; i++) {
-			if(_UpdateControllerInfoEvent != null) _UpdateControllerInfoEvent(new UpdateControllerInfoEventArgs((Rewired.Interfaces.IInputManagerJoystickPublic)_joysticks[i]));
+			if(_UpdateControllerInfoEvent != null) _UpdateControllerInfoEvent(new UpdateControllerInfoEventArgs(_joysticks[i]));
 		}
 
 		NotifyUnmatchedJoysticks(oldJoysticks, _joysticks, false);
@@ -518,7 +518,7 @@ internal class JoystickInputManager : PlatformInputManager
 		[CustomObfuscation(rename = false)]
 		public string name { get { return (controllerName == "Unknown Controller") ? productName : controllerName; } }
 		[CustomObfuscation(rename = false)]
-		public long? systemId { get { return _inputManagerId < 0 ? null : new System.Nullable<long>((long)_inputManagerId); } }
+		public long? systemId { get { return _inputManagerId < 0 ? null : new System.Nullable<long>(_inputManagerId); } }
 		[CustomObfuscation(rename = false)]
 		public int unityId { get { return 0; } }
 		[CustomObfuscation(rename = false)]

@@ -500,7 +500,7 @@ internal static class NativeBackendRouter {
             IntPtr current = handle;
             while ((current = udev_device_get_parent(current)) != IntPtr.Zero) {
                 try {
-                    string currentSubsystem = (string)udev_device_get_subsystem(current);
+                    string currentSubsystem = udev_device_get_subsystem(current);
                     if (string.IsNullOrEmpty(currentSubsystem)) {
                         continue;
                     }
@@ -510,7 +510,7 @@ internal static class NativeBackendRouter {
                     if (string.IsNullOrEmpty(devtype)) {
                         return current;
                     }
-                    string currentDevtype = (string)udev_device_get_devtype(current);
+                    string currentDevtype = udev_device_get_devtype(current);
                     if (devtype.Equals(currentDevtype, StringComparison.OrdinalIgnoreCase)) {
                         return current;
                     }

@@ -106,7 +106,7 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 		}
 		if (this.HasForceFeedback) {
 			vibrationReport = new JoystickReport();
-			outputBuffer = new Rewired.Utils.Classes.Data.NativeBuffer(Marshal.SizeOf(typeof(InputNative.HidCapsEntry)));
+			outputBuffer = new Rewired.Utils.Classes.Data.NativeBuffer(inputEventSize);
 		}
 	}
 	public override void Update(UpdateLoopType updateLoopType) {
@@ -140,7 +140,7 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 		}
 		// Power is clamped to 0..1 and scaled to 0..65535. For example, 0.5 gives 32767 after
 		// truncation.
-		ushort level = (ushort)(Rewired.Utils.MathTools.Clamp01(powerLevel) * 65535.0f);
+		ushort level = (ushort)(Rewired.Utils.MathTools.Clamp01(powerLevel) * ushort.MaxValue);
 		switch (motorIndex) {
 			case 0:
 				this.vibrationReport.StrongMagnitude = level;
@@ -153,8 +153,8 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 	}
 	public void SetMotorSpeeds(float strongMotorLevel, float weakMotorLevel) {
 		if (this.HasForceFeedback) {
-			this.vibrationReport.WeakMagnitude = (ushort)(Rewired.Utils.MathTools.Clamp01(weakMotorLevel) * 65535.0f);
-			this.vibrationReport.StrongMagnitude = (ushort)(Rewired.Utils.MathTools.Clamp01(strongMotorLevel) * 65535.0f);
+			this.vibrationReport.WeakMagnitude = (ushort)(Rewired.Utils.MathTools.Clamp01(weakMotorLevel) * ushort.MaxValue);
+			this.vibrationReport.StrongMagnitude = (ushort)(Rewired.Utils.MathTools.Clamp01(strongMotorLevel) * ushort.MaxValue);
 			this.vibrationChanged = true;
 		}
 	}
@@ -170,7 +170,7 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 		if (packet == null) {
 			return;
 		}
-		Comparisons.Ioctl(Handle, (ulong)InputNative.UploadEffectRequest(), (IntPtr)(Rewired.Utils.Classes.Data.NativeBuffer)packet);
+		Comparisons.Ioctl(Handle, InputNative.UploadEffectRequest(), (IntPtr)packet);
 	}
 	private void PlayEffect(InputEventBase packet) {
 		int offset = EvdevConstants.InputEventLayout.TypeOffset;
@@ -266,8 +266,8 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 		// Initial button states come from this snapshot. Its result is not checked.
 		this.ReadKeyState(this.keyStateBuffer);
 		try {
-			if (Comparisons.Ioctl(Handle, (ulong)InputNative.GetBitsRequest(1, keyBitsSize), keyBits) >= 0) {
-				if (Comparisons.Ioctl(Handle, (ulong)InputNative.GetBitsRequest(3, absBitsSize), absBits) >= 0 && Comparisons.Ioctl(Handle, (ulong)InputNative.GetBitsRequest(2, relBitsSize), relBits) >= 0) {
+			if (Comparisons.Ioctl(Handle, InputNative.GetBitsRequest(EvKey, keyBitsSize), keyBits) >= 0) {
+				if (Comparisons.Ioctl(Handle, InputNative.GetBitsRequest(EvAbs, absBitsSize), absBits) >= 0 && Comparisons.Ioctl(Handle, InputNative.GetBitsRequest(EvRel, relBitsSize), relBits) >= 0) {
 					int code;
 					// Button order decides button indices. Joystick button codes (288 and up) come
 					// first, then 256–287, then 0–255, so gamepad buttons get the lowest indices.
@@ -293,7 +293,7 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 						}
 						if (!BitOps.TestBit(code, absBits)) continue;
 						if (ReadAbsInfo(code, this.absInfoBuffer)) {
-							axisList.Add(ControllerElement.CreateAbsolute(code, (AbsInfo)this.absInfoBuffer));
+							axisList.Add(ControllerElement.CreateAbsolute(code, this.absInfoBuffer));
 						}
 					}
 					for (code = 0; code <= 15; code++) {
@@ -306,9 +306,9 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 						if (!BitOps.TestBit(code, absBits) && !BitOps.TestBit(code + 1, absBits)) continue;
 						if (!ReadAbsInfo(code, this.absInfoBuffer)) continue;
 						// Copy the X info before the shared buffer is reused for the Y read.
-						AbsInfo xData = new AbsInfo((IntPtr)this.absInfoBuffer);
+						AbsInfo xData = new AbsInfo(this.absInfoBuffer);
 						if (!ReadAbsInfo(code + 1, this.absInfoBuffer)) continue;
-						hatList.Add(new AnalogStickElement(code, code + 1, xData, (AbsInfo)this.absInfoBuffer));
+						hatList.Add(new AnalogStickElement(code, code + 1, xData, this.absInfoBuffer));
 					}
 					if (BitOps.TestBit(0, relBits) || BitOps.TestBit(1, relBits)) {
 						this.capabilities = new DefaultInputElement();
@@ -362,14 +362,14 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 		}
 	}
 	private bool ReadAbsInfo(int code, AbsInfoBuffer buffer) {
-		int result = Comparisons.Ioctl(Handle, (ulong)InputNative.GetAbsInfoRequest(code), (IntPtr)buffer);
+		int result = Comparisons.Ioctl(Handle, InputNative.GetAbsInfoRequest(code), buffer);
 		// Refresh runs even when the ioctl failed, so the buffer may hold stale data. Callers must
 		// check the return value.
 		buffer.Refresh();
 		return result >= 0;
 	}
 	private bool ReadKeyState(Rewired.Utils.Classes.Data.NativeBuffer buffer) {
-		int result = Comparisons.Ioctl(Handle, (ulong)InputNative.GetKeyStateRequest(buffer.Length), (IntPtr)buffer);
+		int result = Comparisons.Ioctl(Handle, InputNative.GetKeyStateRequest(buffer.Length), (IntPtr)buffer);
 		if (result < 0) return false;
 		return true;
 	}
