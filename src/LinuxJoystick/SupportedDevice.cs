@@ -80,8 +80,8 @@ internal partial class SupportedDevice : DeviceFilter, IDisposable, DeviceInfo, 
 		absInfoBuffer = new AbsInfoBuffer();
 		keyStateBuffer = new Rewired.Utils.Classes.Data.NativeBuffer(768);
 		inputEvents = new InputNative.HidCapsEntry[InputEventCount];
-		inputEventsSize = inputEvents.Length * Marshal.SizeOf(typeof(InputNative.HidCapsEntry));
 		inputEventSize = Marshal.SizeOf(typeof(InputNative.HidCapsEntry));
+		inputEventsSize = inputEvents.Length * inputEventSize;
 		ReadCapabilities();
 		if (!this.IsConnected) return;
 		int i;
